@@ -1,0 +1,35 @@
+namespace Gpp
+{
+    /// <summary>
+    /// 垂直位置合わせにおいて、枠線の配置の指定に用いる
+    /// </summary>
+    public enum GppVerticalSidePosition
+    {
+        non,
+
+        /// <summary>
+        /// 枠の中央に沿った直線を基準とする
+        /// </summary>
+        Center,
+
+        /// <summary>
+        /// 枠の上辺に沿った直線を基準とする
+        /// </summary>
+        Top,
+
+        /// <summary>
+        /// 枠の下辺に沿った直線を基準とする
+        /// </summary>
+        Bottom,
+
+        /// <summary>
+        /// 枠の上辺から文字列全体が占める幅の半分の距離で離れた距離の直線を基準とする。
+        /// </summary>
+        Equal,
+
+        /// <summary>
+        /// 枠の上辺から文字列全体が占める幅の半分の距離までの領域を基準領域とする。
+        /// </summary>
+        Fequal
+    }
+}
