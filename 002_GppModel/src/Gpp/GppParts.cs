@@ -680,6 +680,7 @@ namespace Gpp
             if(currentObject != null){
                 path = this.ToString();
                 InputXmlElement(xml);
+                success = true;
             }
             return success;
         }
@@ -747,6 +748,7 @@ namespace Gpp
                     break;
                 }
                 xml.WriteEndDocument();
+                success = true;
             }catch(Exception ex){
                 Console.WriteLine(ex.Message);
             }

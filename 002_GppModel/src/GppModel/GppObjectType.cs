@@ -43,6 +43,21 @@ namespace Gpp
         /// <summary>
         /// GppImageFigure
         /// </summary>
-        ImageFigure
+        ImageFigure,
+
+        /// <summary>
+        /// 前景の線図形(スジ)
+        /// </summary>
+        PartsForeground = LineFigure,
+
+        /// <summary>
+        /// 部品の塗り図形(マーク)
+        /// </summary>
+        PartsLine = FillFigure,
+
+        /// <summary>
+        /// 前景の文字図形(列番)
+        /// </summary>
+        PartsForegroundText = TextFigure
     }
 }

@@ -22,6 +22,18 @@ namespace Gpp
         /// </summary>
         LFill = 0x4,
 
-        All = 0xff
+        All = 0xff,
+
+        None = Non,
+
+        /// <summary>
+        /// 軽量描画：外枠線と外枠の塗りつぶしを省略する。
+        /// </summary>
+        Large = Frame | LFill,
+
+        /// <summary>
+        /// 軽量描画：外枠影線を省略する。
+        /// </summary>
+        Small = Shadow
     }
 }

@@ -15,6 +15,9 @@ namespace Gpp
         FillFigure  = 0x08,
         TextFigure  = 0x10,
         ImageFigure = 0x20,
-        All = 0xfe
+        All = 0xfe,
+        None        = Non,
+        FrameFigure = Figure,
+        PartsAll1ParentOnly = All
     }
 }

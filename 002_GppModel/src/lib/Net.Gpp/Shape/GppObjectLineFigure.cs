@@ -1445,7 +1445,22 @@ namespace Gpp
         {
             GppObjectLineFigure figure = parts.currentObject as GppObjectLineFigure;
             if(figure != null) {
-                xml.WriteStartElement("line-figure");
+                OutputXml(parts, xml, "line-figure", figure._linePath);
+            }
+        }
+
+        /// <summary>
+        /// XML出力(線図形・塗り図形共通)
+        /// <param name="parts">部品記述文字列を含む部品記述文字列</param>
+        /// <param name="xml">XML出力ストリーム</param>
+        /// <param name="element">要素名</param>
+        /// <param name="linePath">図形パス</param>
+        /// </summary>
+        internal static void OutputXml(GppParts parts, XmlWriter xml, string element, GraphicsPath linePath)
+        {
+            GppObject figure = parts.currentObject;
+            if(figure != null) {
+                xml.WriteStartElement(element);
                 if(figure.Name.Length > 0) {
                     xml.WriteAttributeString("name", figure.Name);
                 }
@@ -1455,12 +1470,12 @@ namespace Gpp
                 if(figure.Transparent) {
                     xml.WriteAttributeString("transparent", figure.Transparent.ToString());
                 }
-                GppPen pen = new GppPen(parts.Root, figure._penID);
+                GppPen pen = new GppPen(parts.Root, figure.PenID);
                 GppPen.OutputXml(pen, xml);
 
-                if(figure._linePath.PointCount > 0) {
-                    byte[] types = figure._linePath.PathTypes;
-                    PointF[] points = figure._linePath.PathPoints;
+                if(linePath.PointCount > 0) {
+                    byte[] types = linePath.PathTypes;
+                    PointF[] points = linePath.PathPoints;
                     bool closed = false;
                     for(int j = 0; j < points.Length; j ++) {
                         int length = 0;

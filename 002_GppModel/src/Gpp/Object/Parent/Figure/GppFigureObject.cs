@@ -479,6 +479,10 @@ namespace Gpp
 								figure.Buffering = bool.Parse(avalue);
 							}
 
+							// 選択属性（選択図形の場合のみ）
+							else if (aname == "selection" && figure is GppObjectSwitchFigure)
+								(figure as GppObjectSwitchFigure).SelectionName = avalue;
+
 							// 上記以外（その他属性）
 							else
 								if (!GppPen.InputXmlPenAttributes(figureParts, xml, ref pen, ref aname, ref avalue))
@@ -517,13 +521,17 @@ namespace Gpp
 		{
 			GppObjectFigure figure = parts.currentObject as GppObjectFigure;
 			if (figure != null) {
-				xml.WriteStartElement("figure");
+				xml.WriteStartElement((figure is GppObjectSwitchFigure) ? "switch" : "figure");
 
 				// 属性定義部を出力
 
 				// 作成する図形の名前（属性名が name の場合のみ有効）
 				if (figure.Name.Length > 0)
 					xml.WriteAttributeString("name", figure.Name);
+
+				// 選択属性（選択図形の場合のみ）
+				if (figure is GppObjectSwitchFigure && (figure as GppObjectSwitchFigure).SelectionName != null)
+					xml.WriteAttributeString("selection", (figure as GppObjectSwitchFigure).SelectionName);
 
 				// レイヤ属性
 				if (figure.LayerNo != 0)

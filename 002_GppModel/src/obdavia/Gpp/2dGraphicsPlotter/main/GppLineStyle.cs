@@ -144,3 +144,25 @@ namespace Gpp
 		}
 	}
 }
+
+namespace Gpp
+{
+	class GppLineStyleList : GppAbstractFactorList<GppLineStyle>
+	{
+		public GppLineStyle DefaultLineStyle = new GppLineStyle();
+
+		public GppLineStyleList()
+		{
+			Add(DefaultLineStyle);
+		}
+
+		public GppLineStyle Get(int ID)
+		{
+			if (ID >= 1 && ID <= _table.Count)
+			{
+				return _table[ID - 1];
+			}
+			return DefaultLineStyle;
+		}
+	}
+}

@@ -40,7 +40,8 @@ namespace Gpp
 		public GppObjectType			Type		{ get { return( _object.Type );			}	}
 		public string					Name		{ get { return( _object.Name );			}	}
 		public int						ObjectID	{ get { return( _object.ID );			}	}
-		public bool						Display		{ get { return( _object.Display );		}	}
+		public bool						Display		{ get { return( _object.Display && IsSelection );	}	}
+		public bool						IsSelection	{ get { return( !(ParentObject is GppObjectSwitchFigure) || ((GppObjectSwitchFigure)ParentObject).SelectionName == _object.Name );	}	}	//選択図形の選択中の子か
 		//															//現在表示指定
 		public bool						IsParent	{ get { return( _object.IsParent );		}	}	//親オブジェクトフラグ
 		public GppParentObject			CastParent	{ get { return( _object as GppParentObject );	}	}
@@ -514,6 +515,9 @@ namespace Gpp
 		{	//	親オブジェクトなら動的にLayerNoを定義
 			if((_object.IsParent) && CastParent.LayerNo != 0)
 			{	layerNo = CastParent.LayerNo;	}
+			//	選択図形の選択外の子は判定しない
+			if(!IsSelection)
+			{	return;		}
 			//	領域判定
 			GppBounds bounds = GetBounds(view);
 			if(bounds.IsInside(point))
