@@ -726,7 +726,7 @@ namespace GppSampleDia {
       // ダイヤ図およびスジ部品の読み込み
       Root = new GppRoot("ROOT");
       ダイヤ図部品 = new GppParts(Root);
-      ダイヤ図部品.InputXmlFile("resource\\ダイヤ図部品定義.xml");
+      ダイヤ図部品.InputXmlFile("resource/ダイヤ図部品定義.xml");
     }
     #endregion
 
@@ -1366,7 +1366,7 @@ namespace GppSampleDia {
       if (wparts == null) {
         // 部品を作る
         // スライダは環境で異なるため外部ファイルで読み込む
-        System.Drawing.Bitmap img = new System.Drawing.Bitmap("resource\\hslider.png");
+        System.Drawing.Bitmap img = new System.Drawing.Bitmap("resource/hslider.png");
         GppObjectImageFigure Image = new GppObjectImageFigure(Root, "描画枠線図形", img);
         Image.Rect = new RectangleF(x0, y0, x1 - x0, y1 - y0);
         parts.Add(Image);
@@ -1496,7 +1496,7 @@ namespace GppSampleDia {
         // 部品を作る
         // スライダ描画
         // スライダは環境で異なるため外部ファイルで読み込む
-        System.Drawing.Bitmap img = new System.Drawing.Bitmap("resource\\vslider.png");
+        System.Drawing.Bitmap img = new System.Drawing.Bitmap("resource/vslider.png");
         GppObjectImageFigure Image = new GppObjectImageFigure(Root, "描画枠線図形", img);
         Image.Rect = new RectangleF(x0, y0, x1 - x0, y1 - y0);
         parts.Add(Image);
