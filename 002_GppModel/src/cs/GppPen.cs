@@ -1753,9 +1753,7 @@ namespace Gpp {
             if (color.IsEmpty)
               xml.WriteAttributeString("brush", "");
             else
-              if (color.IsNamedColor) {
-                xml.WriteAttributeString("brush-color-value", GppPen.GetColorAttributeString(color));
-              }
+              xml.WriteAttributeString("brush-color-value", GppPen.GetColorAttributeString(color));
           } else if (brush._brushType == GppBrushFactorType.LinearGradient) {
             GppBrushLinearGradient Brush = brush._brushInfo as GppBrushLinearGradient;
             if (Brush == null || Brush.Colors.Length == 0) {
