@@ -1782,7 +1782,7 @@ namespace Gpp {
           Font font = gpen.Font;
           String Family  = font.FontFamily.GetName(0);
           float  Size    = font.Size;
-          String Style   = font.Style.ToString();
+          String Style   = font.Style.ToString().Replace(", ", "|");
           String SUnit   = font.Unit.ToString();
           xml.WriteAttributeString("font-value", Family + "," + Size.ToString() + "," + Style + "," + SUnit);
         }
