@@ -166,6 +166,7 @@ namespace Gpp
 				{
 					xml.WriteAttributeString("layer", root.LayerNo.ToString());
 				}
+				GppPen.OutputXml(new GppPen(root, root._penID), xml);
 
 				for (int i = 0; i < root.childs.Count; i++)
 				{
