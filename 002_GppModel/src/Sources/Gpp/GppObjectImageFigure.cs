@@ -91,6 +91,7 @@ namespace  Gpp {
 		{
 			_rect = Object._rect ;
 			_image = (  (Object._image != null) ? (  Object._image.Clone() as Bitmap  ) : (null)  ) ;
+			_imageName = Object._imageName ;
 		}
 		//
 		// 複写インスタンス作成
