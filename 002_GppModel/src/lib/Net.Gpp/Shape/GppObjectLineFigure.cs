@@ -831,7 +831,7 @@ namespace Gpp
             }
             if(points.Count > 0) {
                 PointF[] p0 = points.ToArray();
-                gpath.AddLines(p0);
+                gpath.AddBeziers(p0);
                 int i = p0.Length - 1;
                 px = p0[i].X;
                 py = p0[i].Y;
@@ -1532,7 +1532,7 @@ namespace Gpp
                                 xml.WriteEndElement();
                                 j += length2 - 1;
                             }
-                            else if(length2 >= 3) {
+                            else if(length2 >= 3 && type2 != 3) {
                                 xml.WriteStartElement("polygon");
                                 string ps = "";
                                 if(length2 <= 4) {
