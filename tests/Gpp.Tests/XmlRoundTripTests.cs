@@ -1,0 +1,124 @@
+using System;
+using System.Drawing;
+using System.IO;
+using Gpp;
+using Xunit;
+
+// 部品木の XML 出力 → 再入力（OutputXmlFile / InputXmlFile）と、ビットマップへの描画（SetBitmapDevice / SetView / Draw）
+public class XmlRoundTripTests
+{
+	static string Temp(string name) { return Path.Combine(Path.GetTempPath(), "gpp-xml-" + name); }
+
+	static GppParts WriteAndRead(GppParts parts)
+	{
+		string file = Temp("tree.xml");
+		Assert.True(parts.OutputXmlFile(file));
+		Assert.Contains("<root>", File.ReadAllText(file));
+		GppParts read = new GppParts(new GppRoot("ROOT"));
+		Assert.True(read.InputXmlFile(file));
+		File.Delete(file);
+		return read;
+	}
+
+	static string PenText(GppPen p)
+	{
+		return p.Color.ToArgb() + " " + p.BrushColor.ToArgb() + " " + p.LineWidth + " " + p.DashStyle + " " + p.Font.Name + " " + p.Font.Size + " " + p.Font.Style + " " + p.Font.Unit;
+	}
+
+	// 名前・型・ペンが子まで同じ
+	static void AssertSameTree(GppParts a, GppParts b)
+	{
+		Assert.Equal(a.Name + " " + a.Type + " " + PenText(a.Pen), b.Name + " " + b.Type + " " + PenText(b.Pen));
+		Assert.Equal(a.NumberOfChild, b.NumberOfChild);
+		for (int i = 0; i < a.NumberOfChild; i++) AssertSameTree(a + i, b + i);
+	}
+
+	static Bitmap Draw(GppParts top, float scale)
+	{
+		Bitmap bmp = new Bitmap(160, 120);
+		GppView view = new GppView(top);
+		view.SetBitmapDevice(bmp, GraphicsUnit.Millimeter);
+		view.SetView(new RectangleF(0, 0, 40, 30), GraphicsUnit.Millimeter);
+		view.ViewScaleX = view.ViewScaleY = scale;
+		view.ViewX = view.ViewY = -2;
+		view.Draw(null);
+		return bmp;
+	}
+
+	static void AssertSamePixels(GppParts top1, GppParts top2, float scale)
+	{
+		Bitmap a = Draw(top1, scale), b = Draw(top2, scale);
+		int differ = 0, drawn = 0;
+		for (int x = 0; x < a.Width; x++)
+			for (int y = 0; y < a.Height; y++) {
+				if (a.GetPixel(x, y).ToArgb() != b.GetPixel(x, y).ToArgb()) differ++;
+				if (a.GetPixel(x, y).ToArgb() != Color.White.ToArgb()) drawn++;
+			}
+		Assert.NotEqual(0, drawn);
+		Assert.Equal(0, differ);
+	}
+
+	[Fact]
+	public void EveryObjectTypeRoundTrips()
+	{
+		string image = Temp("image.png");
+		using (Bitmap bmp = new Bitmap(4, 4)) { using (Graphics g = Graphics.FromImage(bmp)) g.Clear(Color.Green); bmp.Save(image); }
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		Assert.True(parts.InputXml(
+			"<parts><pen color-value=\"Navy\" line-width=\"0.3\"/>" +                        // ルートのペン
+			"<figure name=\"Top\" location=\"1,1\" brush-color-value=\"0:128:0\">" +           // 名前の無い色のブラシ
+			"<switch name=\"mode\" selection=\"a\">" +
+			"<fill-figure name=\"a\" brush-color-value=\"Red\"><ellipse rect=\"0,0,6,4\"/></fill-figure>" +
+			"<fill-figure name=\"b\"><rectangle rect=\"0,0,6,4\"/></fill-figure></switch>" +
+			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/>" +
+			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/></line-figure>" +
+			"<fill-figure name=\"F\" brush-color-value=\"200:100:0\"><rectangle rect=\"0,14,4,4\"/><ellipse rect=\"6,14,8,4\"/></fill-figure>" +
+			"<text name=\"T\" location=\"20,10\" string=\"Ab\" font-value=\"IPAGothic,4,Bold|Italic,Millimeter\"/>" +
+			"<image name=\"I\" rect=\"20,16,4,4\" bitmap=\"" + image + "\"/></figure>" +
+			"<figure clone=\"Top\" name=\"Top2\"/></parts>"));
+		(parts + "Top2.I").Renew();                                                         // 複写された画像
+		((GppObjectSwitchFigure)(parts + "Top2.mode").Renew()).SelectionName = "b";
+
+		GppParts read = WriteAndRead(parts);
+		AssertSameTree(parts, read);
+		Assert.Equal(Color.Navy.ToArgb(), read.Pen.Color.ToArgb());
+		Assert.NotNull(((GppObjectImageFigure)(read + "Top2.I").Get()).Image);
+		AssertSamePixels(parts + "Top", read + "Top", 1);
+		AssertSamePixels(parts + "Top2", read + "Top2", 1);
+	}
+
+	[Fact]
+	public void ProgramPartsFileRoundTrips()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		Assert.True(parts.InputXmlFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "ダイヤ図部品定義.xml")));
+		GppParts read = WriteAndRead(parts);
+		AssertSameTree(parts, read);
+		foreach (string mode in new[] { "画面用", "印刷用" })
+			foreach (string mark in new[] { "赤下り出庫マーク", "青上り入庫マーク" }) {
+				((GppObjectSwitchFigure)(parts + (mark + ".mode")).Renew()).SelectionName = mode;
+				((GppObjectSwitchFigure)(read + (mark + ".mode")).Renew()).SelectionName = mode;
+				AssertSamePixels(parts + mark, read + mark, 8);
+			}
+	}
+
+	[Fact]
+	public void BitmapDeviceDrawsFigureAtItsMillimetres()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		Assert.True(parts.InputXml("<parts><figure name=\"Top\"><fill-figure name=\"box\" brush-color-value=\"Red\"><rectangle rect=\"10,5,10,10\"/></fill-figure></figure></parts>"));
+		Bitmap bmp = new Bitmap(200, 100);
+		GppView view = new GppView(parts + "Top");
+		view.SetBitmapDevice(bmp, GraphicsUnit.Millimeter);
+		view.SetView(new RectangleF(0, 0, 40, 20), GraphicsUnit.Millimeter);
+		view.BackgroundColor = Color.Yellow;
+		view.Draw(null);
+		float dpmm = Graphics.FromImage(bmp).DpiX / 25.4f;                                // 1mm のドット数
+		Func<float, float, int> at = (x, y) => bmp.GetPixel((int)(x * dpmm), (int)(y * dpmm)).ToArgb();
+		Assert.Equal(Color.Red.ToArgb(), at(11, 6));
+		Assert.Equal(Color.Red.ToArgb(), at(19, 14));
+		Assert.Equal(Color.Yellow.ToArgb(), at(9, 10));
+		Assert.Equal(Color.Yellow.ToArgb(), at(21, 10));
+		Assert.Equal(Color.Yellow.ToArgb(), at(15, 16));
+	}
+}
