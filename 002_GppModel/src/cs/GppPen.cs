@@ -1753,9 +1753,7 @@ namespace Gpp {
             if (color.IsEmpty)
               xml.WriteAttributeString("brush", "");
             else
-              if (color.IsNamedColor) {
-                xml.WriteAttributeString("brush-color-value", GppPen.GetColorAttributeString(color));
-              }
+              xml.WriteAttributeString("brush-color-value", GppPen.GetColorAttributeString(color));
           } else if (brush._brushType == GppBrushFactorType.LinearGradient) {
             GppBrushLinearGradient Brush = brush._brushInfo as GppBrushLinearGradient;
             if (Brush == null || Brush.Colors.Length == 0) {
@@ -1784,7 +1782,7 @@ namespace Gpp {
           Font font = gpen.Font;
           String Family  = font.FontFamily.GetName(0);
           float  Size    = font.Size;
-          String Style   = font.Style.ToString();
+          String Style   = font.Style.ToString().Replace(", ", "|");
           String SUnit   = font.Unit.ToString();
           xml.WriteAttributeString("font-value", Family + "," + Size.ToString() + "," + Style + "," + SUnit);
         }
