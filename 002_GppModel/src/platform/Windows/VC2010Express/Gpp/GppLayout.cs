@@ -529,7 +529,7 @@ namespace Gpp
 				   ((mode & GppSelectedObject.TextFigure ) != 0 && (_object.Type == GppObjectType.TextFigure	)) ||
 				   ((mode & GppSelectedObject.ImageFigure) != 0 && (_object.Type == GppObjectType.ImageFigure	)))
 				{	GraphicsPath region			= GetRegion(view);
-					if(region.IsVisible(point))
+					if(region.IsVisible(point) || (_object.Type == GppObjectType.LineFigure && region.IsOutlineVisible(point,GetRegionPen(view))))	//線はWiden無効(Mono)でも線幅で判定
 					{	GppParts parts			= new GppParts(view,this);
 										parts.entry = list.Count;
 						list.Add(parts);
