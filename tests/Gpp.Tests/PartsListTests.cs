@@ -1,0 +1,58 @@
+using System.Drawing;
+using Gpp;
+using Xunit;
+
+public class PartsListTests
+{
+	// 線（層 0）と、その上に重なる文字（層 3 の図形の子）
+	const string Xml =
+		"<parts><figure name=\"Top\">" +
+		"<line-figure name=\"line\" line-style-value=\"Solid,2\"><line point=\"0,20,80,20\"/></line-figure>" +
+		"<figure name=\"label\" layer=\"3\" location=\"30,20\"><text name=\"text\" string=\"■\" font-value=\"IPAGothic,16,Regular,Pixel\"/></figure>" +
+		"</figure></parts>";
+
+	static GppParts Load()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		parts.InputXml(Xml);
+		return parts + "Top";
+	}
+
+	[Fact]
+	public void GetPartsOnPointer_ReturnsLineAndTextTopLayerFirst()
+	{
+		GppView view = new GppView(Load());
+		view.SetBitmapDevice(new Bitmap(100, 50), GraphicsUnit.Pixel);
+		view.SetView(new RectangleF(0, 0, 100, 50));
+		view.Draw(null);
+
+		GppPartsList hits = view.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(30, 20));
+		Assert.Equal(2, hits.Count);
+		Assert.Equal(GppObjectType.PartsForegroundText, hits[0].Type);
+		Assert.Equal("label", (hits[0] - 1).Name);
+		Assert.Equal(GppObjectType.PartsForeground, hits[1].Type);
+		Assert.Equal("line", hits[1].Name);
+		Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(60, 40)).Count);
+	}
+
+	[Fact]
+	public void PartsList_FindsAndRemovesBySameObject_ChildRemoveShifts()
+	{
+		GppParts top = Load();
+		GppPartsList list = new GppPartsList();
+		list.Add(top + "line");
+		list.Add(top + "label");
+		GppParts label = (top + "label.text") - 1;		// 同じオブジェクトの別の部品
+		Assert.Same(list[1], list.Get(label));
+		list.Remove(label);
+		Assert.Equal(1, list.Count);
+		Assert.Null(list.Get(label));
+
+		(top + 0).Remove();
+		Assert.Equal(1, top.NumberOfChild);
+		Assert.Equal("label", (top + 0).Name);
+		Assert.Equal("label", top.Childs(0).Name);
+		(top + "label").Remove();
+		Assert.Equal(0, top.NumberOfChild);
+	}
+}
