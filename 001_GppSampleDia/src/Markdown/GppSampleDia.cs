@@ -3254,7 +3254,11 @@ namespace GppSampleDia {
       if (SingleSelParts != null) {
         // スジ削除
         GppParts parts = SingleSelParts;
-        SelParts.Remove(parts);
+        for (int i = SelParts.Count - 1; i >= 0; i--) {
+          if ((SelParts[i] - 1).ID == parts.ID) {
+            SelParts.Remove(i);
+          }
+        }
         parts.Remove();
         ダイヤ図表示更新処理(1);
         SingleSelParts = null;
