@@ -22,11 +22,17 @@ public class SelectionTests
 		return f.Form.ダイヤ図部品 + ("Dia.SUJI." + name);
 	}
 
+	// 区間の中点
+	static Point Mid(SampleDiaForm f, GppParts segment)
+	{
+		RectangleF r = f.Form.ダイヤ図描画.GetRegion(segment).GetBounds();
+		return Point.Round(new PointF(r.X + r.Width / 2, r.Y + r.Height / 2));
+	}
+
 	// 列車の最初の区間（子の [0] は SUJI、[1] が最初の SEL-SUJI）の中点
 	static Point OnTrain(SampleDiaForm f, string name)
 	{
-		RectangleF r = f.Form.ダイヤ図描画.GetRegion(Train(f, name) + 1).GetBounds();
-		return Point.Round(new PointF(r.X + r.Width / 2, r.Y + r.Height / 2));
+		return Mid(f, Train(f, name) + 1);
 	}
 
 	static void Mouse(SampleDiaForm f, string on, MouseButtons button, Point p)
@@ -120,16 +126,18 @@ public class SelectionTests
 			Menu(f, OnTrain(f, "3M"), 0);		// 選択解除（選択済みの区間のメニュー）
 			Assert.Equal(0, f.Form.SelParts.Count);
 
+			// 一区間を選択した列車を、別の区間（名前で引くと最後の SEL-SUJI）のメニューで削除
+			Mouse(f, "OnMouseDown", MouseButtons.Left, OnTrain(f, "15M"));
+			Menu(f, Mid(f, Train(f, "15M") + "SEL-SUJI"), 5);	// 削　除
+			Assert.Null(Train(f, "15M"));
+			Assert.Equal(0, f.Form.SelParts.Count);
+
 			Point p = OnTrain(f, "3M");
 			Menu(f, p, 4);						// 移　動
 			Mouse(f, "OnMouseDown", MouseButtons.Left, p);
 			Mouse(f, "OnMouseMove", MouseButtons.Left, new Point(p.X + 30, p.Y));
 			Mouse(f, "OnMouseUp", MouseButtons.Left, new Point(p.X + 30, p.Y));
 			Assert.Equal(30 * f.Form.pixToMM / f.Form.scaleX, ((GppObjectFigure)train.Get()).Sx, 3);
-
-			Menu(f, OnTrain(f, "15M"), 5);		// 削　除
-			Assert.Null(Train(f, "15M"));
-			Assert.NotNull(Train(f, "3M"));
 		}
 	}
 
