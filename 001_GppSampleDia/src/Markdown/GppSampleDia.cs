@@ -2100,6 +2100,7 @@ namespace GppSampleDia {
           PrintDialog pd = new PrintDialog();
           pd.Document = doc;
           if (pd.ShowDialog() == DialogResult.OK) {
+            doc.PrintController = null;    // Mono の PrintDialog が OK で差し替えた印刷コントローラを既定に戻す（プレビューが印刷してしまうため）
             ppd.Document = doc;
             ppd.ShowDialog();
           }
