@@ -2061,6 +2061,7 @@ namespace GppSampleDia {
           PrintTime.Sx = 5F + StationSize.Width;
           PrintTime.Sy = 5F;
           PrintTime.OffsetX = -x;
+          PrintTime.OffsetY = -TimeSize.Y;
           PrintTime.Height = TimeSize.Height;
           GppParts PrintTimeParts = PrintObjParts + PrintTime;
           PrintTimeParts.Add(timeFig);
