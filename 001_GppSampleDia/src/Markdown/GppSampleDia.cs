@@ -2124,8 +2124,8 @@ namespace GppSampleDia {
       Graphics SysGraphics = e.Graphics;
       ダイヤ図印刷.SetDevice(SysGraphics, GraphicsUnit.Millimeter);
       // 用紙サイズ（1/100インチ単位）をmm単位に変換する
-      float cw = doc.DefaultPageSettings.Bounds.Width / 100F * 25.4F;
-      float ch = doc.DefaultPageSettings.Bounds.Height / 100F * 25.4F;
+      float cw = e.PageBounds.Width / 100F * 25.4F;
+      float ch = e.PageBounds.Height / 100F * 25.4F;
       System.Drawing.RectangleF rect = new RectangleF(0F, 0F, cw, ch);
       ダイヤ図印刷.SetView(rect, GraphicsUnit.Millimeter);      
       GppParts PDia = ダイヤ図部品 + "Print" + "ダイヤ欄";
