@@ -138,6 +138,7 @@ public class SelectionTests
 			Mouse(f, "OnMouseMove", MouseButtons.Left, new Point(p.X + 30, p.Y));
 			Mouse(f, "OnMouseUp", MouseButtons.Left, new Point(p.X + 30, p.Y));
 			Assert.Equal(30 * f.Form.pixToMM / f.Form.scaleX, ((GppObjectFigure)train.Get()).Sx, 3);
+			Assert.Equal(0, f.Form.SelParts.Count);
 		}
 	}
 

@@ -2541,15 +2541,14 @@ namespace GppSampleDia {
         SujiOpeFlag = 0;
 
         // 移動したスジを選択済みから除外する
-        for (int i = 0; i < SelParts.Count; i++) {
+        for (int i = SelParts.Count - 1; i >= 0; i--) {
           GppParts work = SelParts[i];
-          if (work.ID == SingleSelParts.ID) {
+          if ((work - 1).ID == SingleSelParts.ID) {
             if (work.Name.Length >= 4 && work.Name.Substring(0,4) == "SEL-") {
               GppObject hObj = work.Renew();;
               hObj.Transparent = true;
             }
             SelParts.Remove(i);
-            break;
           }
         }
         SingleSelParts = null;
