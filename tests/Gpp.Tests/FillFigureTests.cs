@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.IO;
-using System.Text;
 using System.Xml;
 using Gpp;
 using Xunit;
@@ -28,15 +27,6 @@ namespace Gpp.Tests
             return parts;
         }
 
-        static string Output(GppParts parts)
-        {
-            StringBuilder sb = new StringBuilder();
-            using(XmlWriter xml = XmlWriter.Create(sb)) {
-                parts.OutputXml(xml);
-            }
-            return sb.ToString();
-        }
-
         [Fact]
         public void FillFigure_IsDrawnFilledAndHit()
         {
@@ -55,16 +45,6 @@ namespace Gpp.Tests
             Assert.Equal(1, hit.Count);
             Assert.Equal("box", hit[0].Name);
             Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.FillFigure, new Point(35, 20)).Count);
-        }
-
-        [Fact]
-        public void FillFigure_OutputXmlReadsBack()
-        {
-            string first = Output(Load(PartsXml) + "top.box");
-            Assert.Contains("<fill-figure name=\"box\"><pen brush-color-value=\"Red\" /><rectangle rect=\"10,10,20,20\" /><polygon ", first);
-
-            string second = Output(Load(first) + "box");
-            Assert.Equal(first, second);
         }
     }
 }

@@ -36,7 +36,7 @@ public class PartsListTests
 	}
 
 	[Fact]
-	public void PartsList_FindsAndRemovesBySameObject_ChildRemoveShifts()
+	public void PartsList_FindsBySameObject_ChildRemoveShifts()
 	{
 		GppParts top = Load();
 		GppPartsList list = new GppPartsList();
@@ -44,9 +44,6 @@ public class PartsListTests
 		list.Add(top + "label");
 		GppParts label = (top + "label.text") - 1;		// 同じオブジェクトの別の部品
 		Assert.Same(list[1], list.Get(label));
-		list.Remove(label);
-		Assert.Equal(1, list.Count);
-		Assert.Null(list.Get(label));
 
 		(top + 0).Remove();
 		Assert.Equal(1, top.NumberOfChild);

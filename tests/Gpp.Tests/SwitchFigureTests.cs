@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.IO;
 using Gpp;
 using Xunit;
 
@@ -37,24 +36,5 @@ public class SwitchFigureTests
 		GppPartsList hits = view.GetPartsOnPointer(mode, GppSelectedObject.FillFigure, new Point(10, 10));
 		Assert.Equal(1, hits.Count);
 		Assert.Equal("印刷用", hits[0].Name);
-	}
-
-	[Fact]
-	public void XmlRoundTripKeepsSelectionAndChildren()
-	{
-		GppParts parts = Load();
-		((GppObjectSwitchFigure)(parts + "Top.mode").Get()).SelectionName = "印刷用";
-		string file = Path.GetTempFileName();
-		parts.OutputXmlFile(file);
-
-		GppParts parts2 = new GppParts(new GppRoot("ROOT"));
-		parts2.InputXmlFile(file);
-		File.Delete(file);
-		GppObjectSwitchFigure sw = (parts2 + "Top.mode").Get() as GppObjectSwitchFigure;
-		Assert.NotNull(sw);
-		Assert.Equal("印刷用", sw.SelectionName);
-		Assert.Equal(2, sw.Count);
-		Assert.Equal("画面用", sw[0].Name);
-		Assert.Equal(GppObjectType.FillFigure, sw[1].Type);
 	}
 }

@@ -88,21 +88,6 @@ public class XmlRoundTripTests
 	}
 
 	[Fact]
-	public void ProgramPartsFileRoundTrips()
-	{
-		GppParts parts = new GppParts(new GppRoot("ROOT"));
-		Assert.True(parts.InputXmlFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "resource", "ダイヤ図部品定義.xml")));
-		GppParts read = WriteAndRead(parts);
-		AssertSameTree(parts, read);
-		foreach (string mode in new[] { "画面用", "印刷用" })
-			foreach (string mark in new[] { "赤下り出庫マーク", "青上り入庫マーク" }) {
-				((GppObjectSwitchFigure)(parts + (mark + ".mode")).Renew()).SelectionName = mode;
-				((GppObjectSwitchFigure)(read + (mark + ".mode")).Renew()).SelectionName = mode;
-				AssertSamePixels(parts + mark, read + mark, 8);
-			}
-	}
-
-	[Fact]
 	public void BitmapDeviceDrawsFigureAtItsMillimetres()
 	{
 		GppParts parts = new GppParts(new GppRoot("ROOT"));

@@ -38,12 +38,6 @@ namespace Gpp
         public void Remove(int index){
             _list.RemoveAt(index);
         }
-        public void Remove(GppParts Parts){
-            int index = _indexOf(Parts);
-            if(index >= 0){
-                _list.RemoveAt(index);
-            }
-        }
 
         public IEnumerator<GppParts> GetEnumerator(){
             return _list.GetEnumerator();
