@@ -674,7 +674,7 @@ namespace Gpp
 					GppBounds Bounds = layout.GetBounds(this);
 					if (Bounds != null && Bounds.IsOverlap(_viewRect))
 					{
-						_nextDrawRange.Union(Rectangle.FromLTRB((int)Math.Floor(Bounds.xs), (int)Math.Floor(Bounds.ys), (int)Math.Ceiling(Bounds.xe), (int)Math.Ceiling(Bounds.ye)));	// libgdiplus は小数の矩形の和で異常になるため整数に広げる
+						_nextDrawRange.Union(Bounds.PixelRect);
 					}
 				}
 				layout.LayoutView(this).DrawFlag = true;
@@ -706,7 +706,7 @@ namespace Gpp
 					bounds = lview.Bounds;
 					if (bounds != null && bounds.IsOverlap(_viewRect))
 					{
-						region.Union(Rectangle.FromLTRB((int)Math.Floor(bounds.xs), (int)Math.Floor(bounds.ys), (int)Math.Ceiling(bounds.xe), (int)Math.Ceiling(bounds.ye)));
+						region.Union(bounds.PixelRect);
 					}
 					
 					layout.NoticeUpdate(this);
@@ -724,7 +724,7 @@ namespace Gpp
 					bounds = layout.GetBounds(this);
 					if (bounds != null && bounds.IsOverlap(_viewRect))
 					{
-						region.Union(Rectangle.FromLTRB((int)Math.Floor(bounds.xs), (int)Math.Floor(bounds.ys), (int)Math.Ceiling(bounds.xe), (int)Math.Ceiling(bounds.ye)));
+						region.Union(bounds.PixelRect);
 					}
 					lview.DrawFlag = false;
 					i++;

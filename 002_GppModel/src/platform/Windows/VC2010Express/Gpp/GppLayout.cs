@@ -758,6 +758,8 @@ namespace Gpp
 								  set {		  _rect.Width = value - _rect.X;}	}
 		public float	  ye	{ get { return( _rect.Bottom	);			}
 								  set {		  _rect.Height= value - _rect.Y;}	}
+		//	整数に広げた矩形（libgdiplus は小数の矩形の和で異常になるため、再描画領域に使う）
+		public Rectangle PixelRect	{ get { return( Rectangle.FromLTRB((int)Math.Floor(xs),(int)Math.Floor(ys),(int)Math.Ceiling(xe),(int)Math.Ceiling(ye)) );	}	}
 		//	コンストラクタ
 		public GppBounds()
 		{	_rect = RectangleF.Empty;											}
