@@ -32,6 +32,11 @@ public class FactorTests
         // 同じ設定のペンは同じペンID
         Assert.Equal(new GppPen(root, a).PenID, new GppPen(root, a.Clone() as GppPen).PenID);
         Assert.NotEqual(a.PenID, c.PenID);
+
+        // 線幅だけ変えても破線のまま
+        a.LineWidth = 0.4f;
+        Assert.Equal(DashStyle.Dash, a.DashStyle);
+        Assert.Equal(0.4f, a.LineWidth);
     }
 
     [Fact]
@@ -64,10 +69,11 @@ public class FactorTests
     {
         GppParts parts = new GppParts(new GppRoot("R"));
         Assert.True(parts.InputXml(
-            "<parts><element><pen><color name=\"一時\" value=\"Red\"/></pen>" +
-            "<figure name=\"A\" color=\"一時\"/></element>" +
+            "<parts><element><pen><color name=\"一時\" value=\"Red\"/><line-style name=\"鎖線\" value=\"DashDot,0.1,1,0.5\"/></pen>" +
+            "<figure name=\"A\" color=\"一時\" line-style=\"鎖線\"/></element>" +
             "<figure name=\"B\" color=\"一時\"/></parts>"));
         Assert.Equal(Color.Red.ToArgb(), (parts + "A").Pen.Color.ToArgb());
+        Assert.Equal(DashStyle.DashDot, (parts + "A").Pen.DashStyle);
         Assert.Equal(0, (parts + "B").Pen.ColorID);
         Assert.Null(parts.Root.factors.Get(GppFactorType.Color, "一時"));
     }

@@ -52,4 +52,25 @@ public class PartsListTests
 		(top + "label").Remove();
 		Assert.Equal(0, top.NumberOfChild);
 	}
+
+	[Fact]
+	public void ObjectAndLayoutLists_EnumerateAfterRemove_LayoutCloneHasEachChildOnce()
+	{
+		GppParts top = Load();
+		GppParentLayout layout = (GppParentLayout)top.currentLayout;
+		GppObjectList objects = new GppObjectList();
+		GppLayoutList layouts = new GppLayoutList();
+		for (int i = 0; i < 3; i++) { objects.Add(top.Get()); layouts.Add(layout); }
+		objects.Remove(0);
+		layouts.Remove(0);
+		int n = 0;
+		foreach (GppObject o in objects) n++;
+		foreach (GppLayout l in layouts) n++;
+		Assert.Equal(4, n);
+
+		// 複写したレイアウトの子は 1 回ずつで、親は複写先
+		GppParentLayout clone = (GppParentLayout)layout.Clone(null);
+		Assert.Equal(2, clone.Count);
+		Assert.Same(clone, clone[1].ParentLayout);
+	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Windows.Forms;
 using Gpp;
 using Xunit;
 
@@ -70,16 +72,21 @@ public class XmlRoundTripTests
 			"<switch name=\"mode\" selection=\"a\">" +
 			"<fill-figure name=\"a\" brush-color-value=\"Red\"><ellipse rect=\"0,0,6,4\"/></fill-figure>" +
 			"<fill-figure name=\"b\"><rectangle rect=\"0,0,6,4\"/></fill-figure></switch>" +
-			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/>" +
+			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/><curve point=\"10,12,12.5,14,14,14,16,12\"/>" +   // 線に続く曲線
 			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/></line-figure>" +
+			"<line-figure name=\"H\" transparent=\"true\"><line point=\"0,0,1,1\"/></line-figure>" +
 			"<fill-figure name=\"F\" brush-color-value=\"200:100:0\"><rectangle rect=\"0,14,4,4\"/><ellipse rect=\"6,14,8,4\"/></fill-figure>" +
 			"<text name=\"T\" location=\"20,10\" string=\"Ab\" font-value=\"IPAGothic,4,Bold|Italic,Millimeter\"/>" +
-			"<image name=\"I\" rect=\"20,16,4,4\" bitmap=\"" + image + "\"/></figure>" +
+			"<image name=\"I\" rect=\"20,16.5,4,4\" bitmap=\"" + image + "\"/></figure>" +
 			"<figure clone=\"Top\" name=\"Top2\"/></parts>"));
 		(parts + "Top2.I").Renew();                                                         // 複写された画像
 		((GppObjectSwitchFigure)(parts + "Top2.mode").Renew()).SelectionName = "b";
 
-		GppParts read = WriteAndRead(parts);
+		Assert.True((parts + "Top2.H").Renew().Transparent);                               // 複写しても透過
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");                               // 小数点が "," の地域設定
+		GppParts read;
+		try { read = WriteAndRead(parts); } finally { CultureInfo.CurrentCulture = culture; }
 		AssertSameTree(parts, read);
 		Assert.Equal(Color.Navy.ToArgb(), read.Pen.Color.ToArgb());
 		Assert.NotNull(((GppObjectImageFigure)(read + "Top2.I").Get()).Image);
@@ -91,7 +98,8 @@ public class XmlRoundTripTests
 	public void BitmapDeviceDrawsFigureAtItsMillimetres()
 	{
 		GppParts parts = new GppParts(new GppRoot("ROOT"));
-		Assert.True(parts.InputXml("<parts><figure name=\"Top\"><fill-figure name=\"box\" brush-color-value=\"Red\"><rectangle rect=\"10,5,10,10\"/></fill-figure></figure></parts>"));
+		Assert.True(parts.InputXml("<parts><figure name=\"Top\"><fill-figure name=\"box\" brush-color-value=\"Red\"><rectangle rect=\"10,5,10,10\"/></fill-figure>" +
+			"<figure offset=\"20,0\"><fill-figure brush-color-value=\"Blue\"><rectangle rect=\"10,16,4,3\"/></fill-figure></figure></figure></parts>"));
 		Bitmap bmp = new Bitmap(200, 100);
 		GppView view = new GppView(parts + "Top");
 		view.SetBitmapDevice(bmp, GraphicsUnit.Millimeter);
@@ -105,5 +113,14 @@ public class XmlRoundTripTests
 		Assert.Equal(Color.Yellow.ToArgb(), at(9, 10));
 		Assert.Equal(Color.Yellow.ToArgb(), at(21, 10));
 		Assert.Equal(Color.Yellow.ToArgb(), at(15, 16));
+		Assert.Equal(Color.Blue.ToArgb(), at(31, 17));                                        // 移動位置 offset だけの図形
+
+		// バッファ無しのデバイスのままピクチャボックスへ
+		PictureBox box = new PictureBox();
+		box.Size = new Size(200, 100);
+		view = new GppView(parts + "Top");
+		view.SetDevice(box.CreateGraphics(), GraphicsUnit.Millimeter);
+		view.SetView(box);
+		view.Draw(null);
 	}
 }

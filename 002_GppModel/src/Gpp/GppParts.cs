@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using System.Drawing;
+using System.Globalization;
 
 namespace Gpp
 {
@@ -679,7 +680,14 @@ namespace Gpp
             GppObject currentObject = this.currentObject;
             if(currentObject != null){
                 path = this.ToString();
-                InputXmlElement(xml);
+                // 数値は地域設定によらず "." 区切りで読む
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                try{
+                    InputXmlElement(xml);
+                }finally{
+                    CultureInfo.CurrentCulture = culture;
+                }
                 success = true;
             }
             return success;
@@ -718,6 +726,9 @@ namespace Gpp
         }
         public bool OutputXml(XmlWriter xml){
             bool success = false;
+            // 数値は地域設定によらず "." 区切りで書く
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             try{
                 xml.WriteStartDocument(true);
                 GppObject Object = this.currentObject;
@@ -751,6 +762,8 @@ namespace Gpp
                 success = true;
             }catch(Exception ex){
                 Console.WriteLine(ex.Message);
+            }finally{
+                CultureInfo.CurrentCulture = culture;
             }
             return success;
         }

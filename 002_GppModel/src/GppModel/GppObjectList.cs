@@ -41,7 +41,7 @@ namespace Gpp
 
             public bool MoveNext()
             {
-                while (_index < _list.Count - 1)
+                while (_index < _list.MaxIndex - 1)
                 {
                     _index++;
                     if (_list[_index] != null)

@@ -54,7 +54,7 @@ namespace Gpp {
     }
     public float LineWidth {
       get { return this.GetGppLineStyle().LineWidth; }
-      set { SetLineStyle(value); }
+      set { SetLineStyle(value, DashStyle, LongLineLength, ShortLineLength); }
     }
     public DashStyle DashStyle {
      get { return this.GetGppLineStyle().DashStyle; }
@@ -1367,7 +1367,7 @@ namespace Gpp {
                 String style = vv[0].Trim();
                 try {
                   style = style.Substring(0, 1).ToUpper() + style.Substring(1).ToLower();
-                  dashstyle = (System.Drawing.Drawing2D.DashStyle)System.Enum.Parse(typeof(System.Drawing.Drawing2D.DashStyle), style);
+                  dashstyle = (System.Drawing.Drawing2D.DashStyle)System.Enum.Parse(typeof(System.Drawing.Drawing2D.DashStyle), style, true);
                 } catch {
                   throw new System.Exception(parts.path + ": DashStyle指定異常 " + item + "=" + value);
                 }

@@ -1482,9 +1482,11 @@ namespace Gpp
                         int length2 = -1;
                         int type = 0;
                         int type2 = -1;
+                        // 図形の途中から続く線分・曲線は直前の点から出力する
+                        if(types[j] != 0) j --;
                         for(int k = j; k < points.Length; k ++) {
                             type = types[k];
-                            if(type == 0 && k == j) {
+                            if(k == j) {
                                 if(k + 1 >= points.Length) {
                                     length = k - j;
                                     break;

@@ -771,7 +771,7 @@ namespace Gpp
 		internal override Matrix GetObjectTrans(Matrix ParentTransform)
 		{
 			Matrix trans = ParentTransform;
-			if (_rect.X != 0 || _rect.Y != 0 || _angle != 0 || _scaleX != 1 || _scaleY != 1) {
+			if (_rect.X != 0 || _rect.Y != 0 || _angle != 0 || _scaleX != 1 || _scaleY != 1 || _offsetX != 0 || _offsetY != 0) {
 				trans = trans.Clone();
 				// 位置出しオフセット
 				if (_rect.X != 0 || _rect.Y != 0)

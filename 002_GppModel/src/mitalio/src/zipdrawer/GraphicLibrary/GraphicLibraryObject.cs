@@ -311,6 +311,7 @@ namespace Gpp
             _name = Name != null ? Name : string.Empty;
             _penID = Object._penID;
             _display = Object._display;
+            _transparent = Object._transparent;
 
             _updatePen = Object._updatePen;
             _updateTrans = Object._updateTrans;

@@ -319,6 +319,10 @@ namespace Gpp
 				_gDevice.Dispose();
 			}
 			_gDevice = pictureBox.CreateGraphics();
+			if (!_bufferingDraw)
+			{
+				_g = _gDevice;
+			}
 			SetView(rect, _gDeviceUnit);
 		}
 

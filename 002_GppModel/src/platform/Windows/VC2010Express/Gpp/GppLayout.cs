@@ -617,8 +617,9 @@ namespace Gpp
 		}
 		public override GppLayout Clone(GppParentLayout ParentLayout)
 		{	GppParentLayout Layout = new GppParentLayout(ParentLayout,Object);
+			Layout.Clear();		// 子レイアウトはこのレイアウトから複製する
 			for(int i=0;i<_childs.Count;i++)
-			{	GppLayout childLayout = _childs[i].Clone(this);
+			{	GppLayout childLayout = _childs[i].Clone(Layout);
 				Layout.Add(childLayout);
 			}
 			return( Layout );
