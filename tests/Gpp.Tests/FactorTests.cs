@@ -33,6 +33,14 @@ public class FactorTests
         Assert.Equal(new GppPen(root, a).PenID, new GppPen(root, a.Clone() as GppPen).PenID);
         Assert.NotEqual(a.PenID, c.PenID);
 
+        // 登録したペンは後から変えた写し元に引きずられない
+        GppPen y = new GppPen(root);
+        y.Color = Color.Yellow;
+        GppPen q = new GppPen(root, y);
+        int id = q.PenID;
+        q.Color = Color.Green;
+        Assert.Equal(Color.Yellow.ToArgb(), root.pens.Get(id).Color.ToArgb());
+
         // 線幅だけ変えても破線のまま
         a.LineWidth = 0.4f;
         Assert.Equal(DashStyle.Dash, a.DashStyle);
@@ -69,11 +77,12 @@ public class FactorTests
     {
         GppParts parts = new GppParts(new GppRoot("R"));
         Assert.True(parts.InputXml(
-            "<parts><element><pen><color name=\"一時\" value=\"Red\"/><line-style name=\"鎖線\" value=\"DashDot,0.1,1,0.5\"/></pen>" +
-            "<figure name=\"A\" color=\"一時\" line-style=\"鎖線\"/></element>" +
+            "<parts><element><pen><color name=\"一時\" value=\"Red\"/><line-style value=\"DashDot,0.1,1,0.5\" name=\"鎖線\"/></pen>" +
+            "<figure name=\"A\" color=\"一時\" line-style=\"鎖線\" line-width=\"0.3\"/></element>" +
             "<figure name=\"B\" color=\"一時\"/></parts>"));
         Assert.Equal(Color.Red.ToArgb(), (parts + "A").Pen.Color.ToArgb());
         Assert.Equal(DashStyle.DashDot, (parts + "A").Pen.DashStyle);
+        Assert.Equal(0.3f, (parts + "A").Pen.LineWidth);
         Assert.Equal(0, (parts + "B").Pen.ColorID);
         Assert.Null(parts.Root.factors.Get(GppFactorType.Color, "一時"));
     }

@@ -21,7 +21,9 @@ public class PartsListTests
 	[Fact]
 	public void GetPartsOnPointer_ReturnsLineAndTextTopLayerFirst()
 	{
-		GppView view = new GppView(Load());
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		parts.InputXml(Xml.Replace("</figure></parts>", "<figure name=\"frame\" rect=\"50,22,20,10\" clipping=\"true\"/></figure></parts>"));	// 中身の無いクリッピング枠
+		GppView view = new GppView(parts + "Top");
 		view.SetBitmapDevice(new Bitmap(100, 50), GraphicsUnit.Pixel);
 		view.SetView(new RectangleF(0, 0, 100, 50));
 		view.Draw(null);
@@ -33,6 +35,7 @@ public class PartsListTests
 		Assert.Equal(GppObjectType.PartsForeground, hits[1].Type);
 		Assert.Equal("line", hits[1].Name);
 		Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(60, 40)).Count);
+		Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.None, new Point(60, 27)).Count);
 	}
 
 	[Fact]
@@ -45,11 +48,12 @@ public class PartsListTests
 		GppParts label = (top + "label.text") - 1;		// 同じオブジェクトの別の部品
 		Assert.Same(list[1], list.Get(label));
 
+		(top + "line").OrderToTop();
 		(top + 0).Remove();
 		Assert.Equal(1, top.NumberOfChild);
-		Assert.Equal("label", (top + 0).Name);
-		Assert.Equal("label", top.Childs(0).Name);
-		(top + "label").Remove();
+		Assert.Equal("line", (top + 0).Name);
+		Assert.Equal("line", top.Childs(0).Name);
+		(top + "line").Remove();
 		Assert.Equal(0, top.NumberOfChild);
 	}
 

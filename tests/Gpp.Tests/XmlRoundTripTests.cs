@@ -73,7 +73,7 @@ public class XmlRoundTripTests
 			"<fill-figure name=\"a\" brush-color-value=\"Red\"><ellipse rect=\"0,0,6,4\"/></fill-figure>" +
 			"<fill-figure name=\"b\"><rectangle rect=\"0,0,6,4\"/></fill-figure></switch>" +
 			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/><curve point=\"10,12,12.5,14,14,14,16,12\"/>" +   // 線に続く曲線
-			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/></line-figure>" +
+			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/><curve point=\"0,20,4,20,4,24,0,24\"/><close/></line-figure>" +
 			"<line-figure name=\"H\" transparent=\"true\"><line point=\"0,0,1,1\"/></line-figure>" +
 			"<fill-figure name=\"F\" brush-color-value=\"200:100:0\"><rectangle rect=\"0,14,4,4\"/><ellipse rect=\"6,14,8,4\"/></fill-figure>" +
 			"<text name=\"T\" location=\"20,10\" string=\"Ab\" font-value=\"IPAGothic,4,Bold|Italic,Millimeter\"/>" +
@@ -82,7 +82,10 @@ public class XmlRoundTripTests
 		(parts + "Top2.I").Renew();                                                         // 複写された画像
 		((GppObjectSwitchFigure)(parts + "Top2.mode").Renew()).SelectionName = "b";
 
-		Assert.True((parts + "Top2.H").Renew().Transparent);                               // 複写しても透過
+		(parts + "Top.H").Get().Attribute = "H";
+		GppObject copy = (parts + "Top2.H").Renew();
+		Assert.True(copy.Transparent);                                                      // 複写しても透過と独自情報はそのまま
+		Assert.Equal("H", copy.Attribute);
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");                               // 小数点が "," の地域設定
 		GppParts read;
@@ -114,6 +117,13 @@ public class XmlRoundTripTests
 		Assert.Equal(Color.Yellow.ToArgb(), at(21, 10));
 		Assert.Equal(Color.Yellow.ToArgb(), at(15, 16));
 		Assert.Equal(Color.Blue.ToArgb(), at(31, 17));                                        // 移動位置 offset だけの図形
+
+		// 変えてから描く前に消す
+		GppParts top = new GppParts(parts + "Top", view);
+		(top + "box").Renew();
+		(top + "box").Remove();
+		view.Draw(null);
+		Assert.Equal(Color.Yellow.ToArgb(), at(11, 6));
 
 		// バッファ無しのデバイスのままピクチャボックスへ
 		PictureBox box = new PictureBox();

@@ -234,7 +234,8 @@ namespace Gpp {
         this._copyFrom(Pen);
         GppPen TargetPen = Root.pens.Get(this);
         if (TargetPen == null) {
-          _id = Root.pens.Add(this);
+          TargetPen = this.Clone() as GppPen;
+          _id = TargetPen._id = Root.pens.Add(TargetPen);
         } else {
           _id = TargetPen._id;
         }
@@ -974,7 +975,7 @@ namespace Gpp {
             gpen.SetLineStyle(value);
           } else if (item == "line-width") {
             float linewidth = float.Parse(value);
-            gpen.SetLineStyle(linewidth);
+            gpen.LineWidth = linewidth;
           } else if (item == "line-style-value") {
             System.Drawing.Drawing2D.DashStyle dashstyle = System.Drawing.Drawing2D.DashStyle.Solid;
             char[] delim = { ',' };
@@ -1234,7 +1235,7 @@ namespace Gpp {
         parts.path = parts.ToString();
       }
       parts.path += ".color";
-      String name = null;
+      String name = xml.GetAttribute("name");
       // 属性
       if (xml.HasAttributes) {
         String item = "?";
@@ -1280,7 +1281,7 @@ namespace Gpp {
         parts.path = parts.ToString();
       }
       parts.path += ".font";
-      String name = null;
+      String name = xml.GetAttribute("name");
       // 属性
       if (xml.HasAttributes) {
         String item = "?";
@@ -1348,7 +1349,7 @@ namespace Gpp {
         parts.path = parts.ToString();
       }
       parts.path += ".line-style";
-      String name = null;
+      String name = xml.GetAttribute("name");
       System.Drawing.Drawing2D.DashStyle dashstyle = System.Drawing.Drawing2D.DashStyle.Solid;
       // 属性
       if (xml.HasAttributes) {
@@ -1409,7 +1410,7 @@ namespace Gpp {
         parts.path = parts.ToString();
       }
       parts.path += ".brush";
-      String name = null;
+      String name = xml.GetAttribute("name");
       GppBrushFactorType brushtype = GppBrushFactorType.Solid;
       // 属性
       if (xml.HasAttributes) {

@@ -1511,7 +1511,7 @@ namespace Gpp
                         }
                         closed = false;
                         if(length2 > 0) {
-                            if(length2 == 4) {
+                            if(length2 == 4 && type2 != 3) {
                                 PointF p0, p1, p2, p3;
                                 p0 = points[j];
                                 p1 = points[j + 1];

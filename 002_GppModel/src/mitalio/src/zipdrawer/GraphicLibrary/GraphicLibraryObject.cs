@@ -309,6 +309,7 @@ namespace Gpp
             _id = _root == null ? 0 : root.objects.Add(this) + 1;
             _type = Object.Type;
             _name = Name != null ? Name : string.Empty;
+            _attribute = Object._attribute;
             _penID = Object._penID;
             _display = Object._display;
             _transparent = Object._transparent;

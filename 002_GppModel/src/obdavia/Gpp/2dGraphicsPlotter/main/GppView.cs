@@ -663,7 +663,7 @@ namespace Gpp
 			{
 				layout = _topLayout;
 			}
-			if (layout!= null && !layout.LayoutView(this).DrawFlag)
+			if (layout!= null && (mode == -1 || !layout.LayoutView(this).DrawFlag))
 			{
 				if (mode == 1) //追加
 				{
@@ -705,7 +705,7 @@ namespace Gpp
 					layout = _nextDrawObjects[i];
 					lview = _layoutView[layout.LayoutID - 1];
         
-					if (!lview.DrawFlag) { i++; continue; }
+					if (lview == null || !lview.DrawFlag) { i++; continue; }
 
 					bounds = lview.Bounds;
 					if (bounds != null && bounds.IsOverlap(_viewRect))
@@ -723,7 +723,7 @@ namespace Gpp
 					layout = _nextDrawObjects[i];
 					lview = _layoutView[layout.LayoutID - 1];
 
-					if (!lview.DrawFlag) { i++; continue; }
+					if (lview == null || !lview.DrawFlag) { i++; continue; }
 
 					bounds = layout.GetBounds(this);
 					if (bounds != null && bounds.IsOverlap(_viewRect))

@@ -529,12 +529,12 @@ namespace Gpp
 				   ((mode & GppSelectedObject.TextFigure ) != 0 && (_object.Type == GppObjectType.TextFigure	)) ||
 				   ((mode & GppSelectedObject.ImageFigure) != 0 && (_object.Type == GppObjectType.ImageFigure	)))
 				{	GraphicsPath region			= GetRegion(view);
-					if(region.IsVisible(point) || (_object.Type == GppObjectType.LineFigure && region.IsOutlineVisible(point,GetRegionPen(view))))	//線はWiden無効(Mono)でも線幅で判定
+					if(region != null && (region.IsVisible(point) || (_object.Type == GppObjectType.LineFigure && region.IsOutlineVisible(point,GetRegionPen(view)))))	//線はWiden無効(Mono)でも線幅で判定
 					{	GppParts parts			= new GppParts(view,this);
 										parts.entry = list.Count;
 						list.Add(parts);
 					}
-					region.Dispose();
+					if(region != null) region.Dispose();
 				}
 				if(IsParent)
 				{	GppParentLayout parent = (GppParentLayout)this;
@@ -683,6 +683,9 @@ namespace Gpp
 			GppLayout child = _childs[OldIndex];
 			_childs.Remove(OldIndex);
 			_childs.Insert(NewIndex,child);
+			GppObject cobj = Object.childs[OldIndex];		// オブジェクトの子の並びも合わせる
+			Object.childs.Remove(OldIndex);
+			Object.childs.Insert(NewIndex,cobj);
 			//	インデックス調整
 			for(int i=OldIndex < NewIndex ? OldIndex : NewIndex;i<_childs.Count;i++)
 			{	_childs[i].Index = i;											}
