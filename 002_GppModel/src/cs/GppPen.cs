@@ -234,8 +234,7 @@ namespace Gpp {
         this._copyFrom(Pen);
         GppPen TargetPen = Root.pens.Get(this);
         if (TargetPen == null) {
-          TargetPen = this.Clone() as GppPen;
-          _id = TargetPen._id = Root.pens.Add(TargetPen);
+          _id = PenID;    // 写しを登録する
         } else {
           _id = TargetPen._id;
         }
