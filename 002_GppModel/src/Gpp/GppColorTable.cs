@@ -14,8 +14,7 @@ namespace Gpp
 		// 色取得
 		public GppColor Get( int ID ) {	// ID:色ＩＤ
 			if ( ID >= 1 && ID <= _table.Count ) {
-				GppColor col = _table[ID - 1];
-				return  (col);
+				return  ( _table[ID - 1] );
 			}	else	return ( DefaultColor );
 		}
 		public GppColor Get( GppView view, int ID ) {

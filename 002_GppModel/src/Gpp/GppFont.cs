@@ -14,8 +14,7 @@ internal class GppFontList : GppAbstractFactorList<GppFont> {
 /// getting
 	public GppFont Get(int ID) {
 		if (ID >= 1 && ID <= _table.Count) {
-			GppFont Res = _table[ID-1];
-			return Res;
+			return _table[ID-1];
 		}
 		return DefaultFont;
 	}
