@@ -75,10 +75,8 @@ namespace Gpp
 		// 大小比較：基本色の比較のみ
 		//--------------------------------------------------
 		public override int CompareTo( object Factor ) {
-			GppColor me = this ;
 			GppColor fct = Factor as GppColor ;
-			int r = me._color.ToArgb().CompareTo( fct._color.ToArgb() ) ;
-			return  ( r );
+			return  ( _color.ToArgb().CompareTo( fct._color.ToArgb() ) );
 		}
 	}
 }

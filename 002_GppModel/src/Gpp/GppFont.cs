@@ -65,12 +65,12 @@ internal class GppFont : GppAbstractFactor, ICloneable{
 /// interface Comparable
 	/// ==
 	public override int CompareTo(object Factor) {
-		GppFont T=this, F=Factor as GppFont;
-		int Result = T._font.FontFamily.Name.CompareTo(F._font.FontFamily.Name);
+		GppFont F=Factor as GppFont;
+		int Result = _font.FontFamily.Name.CompareTo(F._font.FontFamily.Name);
 		if (Result != 0) return Result;
-		Result = T._font.SizeInPoints.CompareTo(F._font.SizeInPoints);
+		Result = _font.SizeInPoints.CompareTo(F._font.SizeInPoints);
 		if (Result != 0) return Result;
-		return T._font.Style.CompareTo(F._font.Style);
+		return _font.Style.CompareTo(F._font.Style);
 	}
 
 }

@@ -122,21 +122,20 @@ namespace Gpp
 
 		public override int CompareTo(object Factor)
 		{
-			GppLineStyle this1 = (this as GppLineStyle);
-			GppLineStyle this2 = (Factor as GppLineStyle);
+			GppLineStyle other = (Factor as GppLineStyle);
 
-			int cmp = this1._dashStyle.CompareTo(this2._dashStyle);
+			int cmp = _dashStyle.CompareTo(other._dashStyle);
 			if (cmp != 0) return cmp;
 
-			cmp = this1._lineWidth.CompareTo(this2._lineWidth);
+			cmp = _lineWidth.CompareTo(other._lineWidth);
 			if (cmp != 0) return cmp;
 
-			if (this1.DashStyle != DashStyle.Solid)
+			if (DashStyle != DashStyle.Solid)
 			{
-				cmp = this1._longLineLength.CompareTo(this2._longLineLength);
+				cmp = _longLineLength.CompareTo(other._longLineLength);
 				if (cmp != 0) return cmp;
 
-				cmp = this1._shortLineLength.CompareTo(this2._shortLineLength);
+				cmp = _shortLineLength.CompareTo(other._shortLineLength);
 				if (cmp != 0) return cmp;
 			}
 
