@@ -244,8 +244,7 @@ namespace Gpp {
       }
     }
     public object Clone() {
-      GppPen Pen = this.MemberwiseClone() as GppPen;
-      return Pen;
+      return this.MemberwiseClone();
     }
     public override int CompareTo(object Factor) {
       GppPen Pen1 = this;
@@ -576,14 +575,12 @@ namespace Gpp {
       this._penID = 0;
     }
     public void SetLineStyle(float LineWidth) {
-      GppLineStyle targetLineStyle = _root.factors.LineStyles.Get(this._lineStyleID);
-      targetLineStyle = new GppLineStyle(_root.factors.LineStyles, LineWidth);
+      GppLineStyle targetLineStyle = new GppLineStyle(_root.factors.LineStyles, LineWidth);
       this._lineStyleID = targetLineStyle.ID;
       this._penID = 0;
     }
     public void SetLineStyle(float LineWidth, DashStyle DashStyle, float LongLineLength, float ShortLineLength) {
-      GppLineStyle targetLineStyle = _root.factors.LineStyles.Get(this._lineStyleID);
-      targetLineStyle = new GppLineStyle(_root.factors.LineStyles, LineWidth, DashStyle, LongLineLength, ShortLineLength);
+      GppLineStyle targetLineStyle = new GppLineStyle(_root.factors.LineStyles, LineWidth, DashStyle, LongLineLength, ShortLineLength);
       this._lineStyleID = targetLineStyle.ID;
       this._penID = 0;
     }
