@@ -1706,12 +1706,12 @@ namespace Gpp {
       }
     }
     internal static void OutputXml(GppPen gpen, System.Xml.XmlWriter xml) {
-      bool emp = false;   // 要素開始済み判定
+      bool started = false;   // 要素開始済み判定
       if (gpen != null) {
         if (gpen._colorID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           Color color = gpen.Color;
           if (color.IsEmpty)
@@ -1720,9 +1720,9 @@ namespace Gpp {
             xml.WriteAttributeString("color-value", GppPen.GetColorAttributeString(color));
         }
         if (gpen._lineStyleID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           GppLineStyle lineStyle = gpen.GetGppLineStyle();
           String dashstyle = Enum.GetName(typeof(System.Drawing.Drawing2D.DashStyle), lineStyle.DashStyle);
@@ -1741,9 +1741,9 @@ namespace Gpp {
         }
         if (gpen._brushID != 0) {
           GppBrush brush = gpen.GetGppBrush();
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           if (brush._brushType == GppBrushFactorType.Solid) {
             Color color = gpen.BrushColor;
@@ -1752,29 +1752,29 @@ namespace Gpp {
             else
               xml.WriteAttributeString("brush-color-value", GppPen.GetColorAttributeString(color));
           } else if (brush._brushType == GppBrushFactorType.LinearGradient) {
-            GppBrushLinearGradient Brush = brush._brushInfo as GppBrushLinearGradient;
-            if (Brush == null || Brush.Colors.Length == 0) {
+            GppBrushLinearGradient info = brush._brushInfo as GppBrushLinearGradient;
+            if (info == null || info.Colors.Length == 0) {
               xml.WriteAttributeString("brush", "");
             } else {
-              if (Brush.Colors.Length == 1) {
-                xml.WriteAttributeString("brush-value", "LinearGradient" + "," + GppPen.GetColorAttributeString(Brush.Colors[0]));
+              if (info.Colors.Length == 1) {
+                xml.WriteAttributeString("brush-value", "LinearGradient" + "," + GppPen.GetColorAttributeString(info.Colors[0]));
               } else {
-                String brushvalue = Brush.Angle.ToString();
-                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[0]);
-                for (int i = 1; i < Brush.Colors.Length - 1; i++) {
-                  brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[i]);
-                  brushvalue = brushvalue + "," + Brush.Positions[i].ToString();
+                String brushvalue = info.Angle.ToString();
+                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[0]);
+                for (int i = 1; i < info.Colors.Length - 1; i++) {
+                  brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[i]);
+                  brushvalue = brushvalue + "," + info.Positions[i].ToString();
                 }
-                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[Brush.Colors.Length - 1]);
+                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[info.Colors.Length - 1]);
                 xml.WriteAttributeString("brush-value", "LinearGradient" + "," + brushvalue);
               }
             }
           }
         }        
         if (gpen._fontID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           Font font = gpen.Font;
           String Family  = font.FontFamily.GetName(0);
@@ -1784,9 +1784,9 @@ namespace Gpp {
           xml.WriteAttributeString("font-value", Family + "," + Size.ToString() + "," + Style + "," + SUnit);
         }
         if (gpen._fillBrushID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           GppBrush brush = gpen.GetGppFillBrush();
           if (brush == null) {
@@ -1798,29 +1798,29 @@ namespace Gpp {
             else
               xml.WriteAttributeString("fill-color-value", GppPen.GetColorAttributeString(color));
           } else if (brush._brushType == GppBrushFactorType.LinearGradient) {
-            GppBrushLinearGradient Brush = brush._brushInfo as GppBrushLinearGradient;
-            if (Brush == null) {
+            GppBrushLinearGradient info = brush._brushInfo as GppBrushLinearGradient;
+            if (info == null) {
               xml.WriteAttributeString("fill-brush", "");
             } else {
-              if (Brush.Colors.Length == 1) {
-                xml.WriteAttributeString("fill-brush-value", "LinearGradient" + "," + GppPen.GetColorAttributeString(Brush.Colors[0]));
+              if (info.Colors.Length == 1) {
+                xml.WriteAttributeString("fill-brush-value", "LinearGradient" + "," + GppPen.GetColorAttributeString(info.Colors[0]));
               } else {
-                String brushvalue = Brush.Angle.ToString();
-                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[0]);
-                for (int i = 1; i < Brush.Colors.Length - 1; i++) {
-                  brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[i]);
-                  brushvalue = brushvalue + "," + Brush.Positions[i].ToString();
+                String brushvalue = info.Angle.ToString();
+                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[0]);
+                for (int i = 1; i < info.Colors.Length - 1; i++) {
+                  brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[i]);
+                  brushvalue = brushvalue + "," + info.Positions[i].ToString();
                 }
-                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(Brush.Colors[Brush.Colors.Length - 1]);
+                brushvalue = brushvalue + "," + GppPen.GetColorAttributeString(info.Colors[info.Colors.Length - 1]);
                 xml.WriteAttributeString("fill-brush-value", "LinearGradient" + "," + brushvalue);
               }
             }
           }
         }
         if (gpen._frameColorID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           Color color = gpen.FrameColor;
           if (color.IsEmpty)
@@ -1830,9 +1830,9 @@ namespace Gpp {
           xml.WriteAttributeString("frame-width", gpen.FrameWidth.ToString());
         }
         if (gpen._shadowColorID != 0) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           Color color = gpen.ShadowColor;
           if (color.IsEmpty)
@@ -1847,16 +1847,16 @@ namespace Gpp {
           }
         }
         if (gpen.DrawDirection != GppDrawDirection.non) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           xml.WriteAttributeString("direction", Enum.GetName(typeof(GppDrawDirection), gpen.DrawDirection));
         }
         if (gpen.BasePosition != GppBasePosition.non) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           if ((gpen.DrawDirection == GppDrawDirection.Horizontal) || (gpen.DrawDirection == GppDrawDirection.non)) {
             xml.WriteAttributeString("base-position", Enum.GetName(typeof(GppHorizontalBasePosition), gpen.BasePosition));
@@ -1865,9 +1865,9 @@ namespace Gpp {
           }
         }
         if (gpen.SidePosition != GppSidePosition.non) {
-          if (emp == false) {
+          if (started == false) {
             xml.WriteStartElement("pen");
-            emp = true;
+            started = true;
           }
           if ((gpen.DrawDirection == GppDrawDirection.Horizontal) || (gpen.DrawDirection == GppDrawDirection.non)) {
             xml.WriteAttributeString("side-position", Enum.GetName(typeof(GppHorizontalSidePosition), gpen.SidePosition));
@@ -1875,7 +1875,7 @@ namespace Gpp {
             xml.WriteAttributeString("side-position", Enum.GetName(typeof(GppVerticalSidePosition), gpen.SidePosition));
           }
         }
-        if (emp) {
+        if (started) {
           xml.WriteEndElement();
         }
       }
