@@ -946,7 +946,7 @@ namespace Gpp {
       return gpen;
     }
     internal static bool InputXmlPenAttributes(GppParts parts, System.Xml.XmlReader xml, ref GppPen gpen, ref String item, ref String value) {
-      String ret = null;
+      String lastItem = null;
       if (gpen == null) {
         gpen = new GppPen(parts.Root, parts.currentObject.PenID);
       }
@@ -1215,15 +1215,15 @@ namespace Gpp {
               }
             }
           } else {
-            if (ret != null) {
-              xml.MoveToAttribute(ret);
+            if (lastItem != null) {
+              xml.MoveToAttribute(lastItem);
             }
             break;
           }
-          ret = item;
+          lastItem = item;
         }
       }
-      return ret != null;
+      return lastItem != null;
     }
     private static void InputXmlColor(GppParts parts, System.Xml.XmlReader xml, ref GppPen gpen) {
       parts = new GppParts(parts);
