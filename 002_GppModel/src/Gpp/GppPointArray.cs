@@ -135,7 +135,7 @@ namespace Gpp
         
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)new GppPointArrayEnumerator(this);
+            return new GppPointArrayEnumerator(this);
         }
 
   

@@ -107,7 +107,7 @@ namespace Gpp {
 		#region IEnumerable<PointF> メンバ
 
 		public IEnumerator<PointF> GetEnumerator() {
-			return (IEnumerator<PointF>)_list.GetEnumerator();
+			return _list.GetEnumerator();
 		}
 
 		#endregion
