@@ -1737,23 +1737,23 @@ namespace Gpp
         internal override GppPen GetObjectPen(GppPen ParentPen)
         {
             GppPen op = ParentPen.Get(_penID);
-            bool same = false;
+            bool cloned = false;
             if(op.colorID == 0 && ParentPen.colorID != 0) {
                 op = op.Clone() as GppPen;
-                same = true;
+                cloned = true;
                 op.colorID = ParentPen.colorID;
             }
             if(op.lineStyleID == 0 && ParentPen.lineStyleID != 0) {
-                if(!same) {
+                if(!cloned) {
                     op = op.Clone() as GppPen;
-                    same = true;
+                    cloned = true;
                 }
                 op.lineStyleID = ParentPen.lineStyleID;
             }
             if(op.fillBrushID == 0 && ParentPen.fillBrushID != 0) {
-                if(!same) {
+                if(!cloned) {
                     op = op.Clone() as GppPen;
-                    same = true;
+                    cloned = true;
                 }
                 op.fillBrushID = ParentPen.fillBrushID;
             }
