@@ -251,9 +251,8 @@ namespace Gpp
         internal override int UseSubordinateBrush(int mode, GppParentObject parent)
         {
             GppPen pen = parent.root.pens.Get(_penID);
-            int i;
-            if(pen.brushID != 0) i = 0; else i = 1;
-            int uc = i;
+            int uc;
+            if(pen.brushID != 0) uc = 0; else uc = 1;
             int da = 0;
             switch(mode) {
             case 1: // 新規追加

@@ -1645,9 +1645,8 @@ namespace Gpp
         internal override int UseSubordinateColor(int mode, GppParentObject parent)
         {
             GppPen pen = parent.root.pens.Get(_penID);
-            int i;
-            if(pen.colorID != 0) i = 0; else i = 1;
-            int uc = i;
+            int uc;
+            if(pen.colorID != 0) uc = 0; else uc = 1;
             int da = 0;
             switch(mode) {
             case 1: // 新規追加
@@ -1684,9 +1683,8 @@ namespace Gpp
         internal override int UseSubordinateLineStyle(int mode, GppParentObject parent)
         {
             GppPen pen = parent.root.pens.Get(_penID);
-            int i;
-            if(pen.lineStyleID != 0) i = 0; else i = 1;
-            int uc = i;
+            int uc;
+            if(pen.lineStyleID != 0) uc = 0; else uc = 1;
             int da = 0;
             switch(mode) {
             case 1: // 新規追加
