@@ -1476,12 +1476,12 @@ namespace Gpp
                 if(linePath.PointCount > 0) {
                     byte[] types = linePath.PathTypes;
                     PointF[] points = linePath.PathPoints;
-                    bool closed = false;
+                    bool isRectangle = false;
                     for(int j = 0; j < points.Length; j ++) {
                         int length = 0;
-                        int length2 = -1;
+                        int closedLength = -1;
                         int type = 0;
-                        int type2 = -1;
+                        int segmentType = -1;
                         // 図形の途中から続く線分・曲線は直前の点から出力する
                         if(types[j] != 0) j --;
                         for(int k = j; k < points.Length; k ++) {
@@ -1491,37 +1491,37 @@ namespace Gpp
                                     length = k - j;
                                     break;
                                 }
-                                type2 = types[k + 1] & 0x07;
+                                segmentType = types[k + 1] & 0x07;
                             }
                             else {
                                 if(type == 0) {
                                     length = k - j;
                                     break;
                                 }
-                                if(type2 >= 0 && type2 != (type & 0x07)) {
+                                if(segmentType >= 0 && segmentType != (type & 0x07)) {
                                     length = k - j;
                                     break;
                                 }
                                 if((type & 0x80) != 0) {
-                                    length2 = k - j + 1;
+                                    closedLength = k - j + 1;
                                     break;
                                 }
                             }
                             length ++;
                         }
-                        closed = false;
-                        if(length2 > 0) {
-                            if(length2 == 4 && type2 != 3) {
+                        isRectangle = false;
+                        if(closedLength > 0) {
+                            if(closedLength == 4 && segmentType != 3) {
                                 PointF p0, p1, p2, p3;
                                 p0 = points[j];
                                 p1 = points[j + 1];
                                 p2 = points[j + 2];
                                 p3 = points[j + 3];
                                 if(p0.X == p3.X && p0.Y == p1.Y && p1.X == p2.X && p2.Y == p3.Y) {
-                                    closed = true;
+                                    isRectangle = true;
                                 }
                             }
-                            if(length2 == 4 && closed) {
+                            if(closedLength == 4 && isRectangle) {
                                 // 矩形
                                 PointF pt, pb;
                                 SizeF sz;
@@ -1532,13 +1532,13 @@ namespace Gpp
                                 xml.WriteAttributeString("rect", pt.X.ToString() + "," + pt.Y.ToString() + "," +
                                     sz.Width.ToString() + "," + sz.Height.ToString());
                                 xml.WriteEndElement();
-                                j += length2 - 1;
+                                j += closedLength - 1;
                             }
-                            else if(length2 >= 3 && type2 != 3) {
+                            else if(closedLength >= 3 && segmentType != 3) {
                                 xml.WriteStartElement("polygon");
                                 string ps = "";
-                                if(length2 <= 4) {
-                                    for(int k = 0; k < length2; k ++) {
+                                if(closedLength <= 4) {
+                                    for(int k = 0; k < closedLength; k ++) {
                                         PointF pf = points[j + k];
                                         if(k > 0) ps += ", ";
                                         ps += pf.X.ToString() + "," + pf.Y.ToString();
@@ -1548,8 +1548,8 @@ namespace Gpp
                                 else {
                                     xml.WriteStartElement("point");
                                     xml.WriteWhitespace(" ");
-                                    for(int k = 0; k < length2; k ++) {
-                                        if(k > 0 && k % 4 == 0 && k + 1 < length2) {
+                                    for(int k = 0; k < closedLength; k ++) {
+                                        if(k > 0 && k % 4 == 0 && k + 1 < closedLength) {
                                             xml.WriteEndElement();
                                             xml.WriteStartElement("point");
                                             xml.WriteWhitespace(" ");
@@ -1561,17 +1561,17 @@ namespace Gpp
                                     xml.WriteEndElement();
                                 }
                                 xml.WriteEndElement();
-                                j += length2 - 1;
+                                j += closedLength - 1;
                             }
                             else {
-                                if(type2 != 3) {
+                                if(segmentType != 3) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
                                     xml.WriteStartElement("curve");
                                 }
                                 string ps = "";
-                                for(int k = 0; k < length2; k ++) {
+                                for(int k = 0; k < closedLength; k ++) {
                                     PointF pf = points[j + k];
                                     if(k > 0) ps += ", ";
                                     ps += pf.X.ToString() + "," + pf.Y.ToString();
@@ -1580,12 +1580,12 @@ namespace Gpp
                                 xml.WriteEndElement();
                                 xml.WriteStartElement("close");
                                 xml.WriteEndElement();
-                                j += length2 - 1;
+                                j += closedLength - 1;
                             }
                         }
                         else if(length > 0) {
                             if(length <= 4) {
-                                if(type2 != 3) {
+                                if(segmentType != 3) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
@@ -1602,7 +1602,7 @@ namespace Gpp
                                 j += length - 1;
                             }
                             else {
-                                if(type2 != 3) {
+                                if(segmentType != 3) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
