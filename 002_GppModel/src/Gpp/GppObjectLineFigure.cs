@@ -1483,7 +1483,7 @@ namespace Gpp
                         int type = 0;
                         int segmentType = -1;
                         // 図形の途中から続く線分・曲線は直前の点から出力する
-                        if(types[j] != 0) j --;
+                        if(types[j] != (int)PathPointType.Start) j --;
                         for(int k = j; k < points.Length; k ++) {
                             type = types[k];
                             if(k == j) {
@@ -1491,18 +1491,18 @@ namespace Gpp
                                     length = k - j;
                                     break;
                                 }
-                                segmentType = types[k + 1] & 0x07;
+                                segmentType = types[k + 1] & (int)PathPointType.PathTypeMask;
                             }
                             else {
-                                if(type == 0) {
+                                if(type == (int)PathPointType.Start) {
                                     length = k - j;
                                     break;
                                 }
-                                if(segmentType >= 0 && segmentType != (type & 0x07)) {
+                                if(segmentType >= 0 && segmentType != (type & (int)PathPointType.PathTypeMask)) {
                                     length = k - j;
                                     break;
                                 }
-                                if((type & 0x80) != 0) {
+                                if((type & (int)PathPointType.CloseSubpath) != 0) {
                                     closedLength = k - j + 1;
                                     break;
                                 }
@@ -1511,7 +1511,7 @@ namespace Gpp
                         }
                         isRectangle = false;
                         if(closedLength > 0) {
-                            if(closedLength == 4 && segmentType != 3) {
+                            if(closedLength == 4 && segmentType != (int)PathPointType.Bezier) {
                                 PointF p0, p1, p2, p3;
                                 p0 = points[j];
                                 p1 = points[j + 1];
@@ -1534,7 +1534,7 @@ namespace Gpp
                                 xml.WriteEndElement();
                                 j += closedLength - 1;
                             }
-                            else if(closedLength >= 3 && segmentType != 3) {
+                            else if(closedLength >= 3 && segmentType != (int)PathPointType.Bezier) {
                                 xml.WriteStartElement("polygon");
                                 string ps = "";
                                 if(closedLength <= 4) {
@@ -1564,7 +1564,7 @@ namespace Gpp
                                 j += closedLength - 1;
                             }
                             else {
-                                if(segmentType != 3) {
+                                if(segmentType != (int)PathPointType.Bezier) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
@@ -1585,7 +1585,7 @@ namespace Gpp
                         }
                         else if(length > 0) {
                             if(length <= 4) {
-                                if(segmentType != 3) {
+                                if(segmentType != (int)PathPointType.Bezier) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
@@ -1602,7 +1602,7 @@ namespace Gpp
                                 j += length - 1;
                             }
                             else {
-                                if(segmentType != 3) {
+                                if(segmentType != (int)PathPointType.Bezier) {
                                     xml.WriteStartElement("line");
                                 }
                                 else {
