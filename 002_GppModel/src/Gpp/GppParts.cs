@@ -38,7 +38,7 @@ namespace Gpp
             set{_encoding = value;}
         }
         public int MaxLayerNo{                                      // 最大プレーン層No属性
-            get{return 16;}
+            get{return GppLayerDrawer.MaxLayerNo;}
         }
         public string ErrorMessage{                                 // エラーメッセージ属性
             get{return Root.ErrorMessage;}
