@@ -805,8 +805,8 @@ namespace Gpp
         //  XML要素の入出力
         //-----------------------------------------------------------------
         internal void InputXmlElement(XmlReader xml){
-            GppObject object0 = this.currentObject;
-            if(object0 != null){
+            GppObject currentObject = this.currentObject;
+            if(currentObject != null){
                 while(xml.Read()){
                     // ------- Element -------
                     if(xml.NodeType == XmlNodeType.Element){
@@ -816,8 +816,8 @@ namespace Gpp
 
                         //  ペンオブジェクト入力
                         }else if(xml.Name == "pen"){
-                            GppPen pen = GppPen.InputXml(this, xml, object0.PenID);
-                            object0.SetPen(pen);
+                            GppPen pen = GppPen.InputXml(this, xml, currentObject.PenID);
+                            currentObject.SetPen(pen);
 
                         //  Gppルート要素入力
                         }else if(xml.Name == "root"){
@@ -910,19 +910,19 @@ namespace Gpp
             }
 
             for(; xml.MoveToNextAttribute(); ++attrIndex){      // 制御属性異常チック
-                string name0 = xml.Name;
+                string attrName = xml.Name;
                 string value = xml.Value;
-                if(name0 == "name"){
+                if(attrName == "name"){
                     if(ope == "clone"){
                         name = value;
                     }else{
-                        Abort(this.path + ": " + ope + " 名称指定は不要です " + name0 + "=" + value);
+                        Abort(this.path + ": " + ope + " 名称指定は不要です " + attrName + "=" + value);
                     }
-                }else if(name0 == "to"){
+                }else if(attrName == "to"){
                     if(!(ope == "clone" || ope == "insert" || ope == "order")){
-                        Abort(this.path + ": " + ope + " 指定出来ません " + name0 + "=" + value);
+                        Abort(this.path + ": " + ope + " 指定出来ません " + attrName + "=" + value);
                     }else if(!IsParent){
-                        Abort(this.path + ": " + ope + " 指定出来ません " + name0 + "=" + value);
+                        Abort(this.path + ": " + ope + " 指定出来ません " + attrName + "=" + value);
                     }
                     try{
                         if(value == "top"){
@@ -937,7 +937,7 @@ namespace Gpp
                             index = int.Parse(value);
                         }
                     }catch(FormatException){
-                        Abort(this.path + ": " + ope + " インデックス値異常 " + name0 + "=" + value);
+                        Abort(this.path + ": " + ope + " インデックス値異常 " + attrName + "=" + value);
                     }
                 }else{
                     break;
