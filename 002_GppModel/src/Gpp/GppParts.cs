@@ -308,8 +308,7 @@ namespace Gpp
 
         public static GppParts operator --(GppParts Parts){
             if(Parts._layout != null && Parts._layout.ParentLayout != null){
-                GppParts clone = Parts._clone(Parts._layout.ParentLayout);
-                return clone;
+                return Parts._clone(Parts._layout.ParentLayout);
             }else return null;
         }
 
@@ -821,7 +820,7 @@ namespace Gpp
 
                         //  Gppルート要素入力
                         }else if(xml.Name == "root"){
-                            GppRoot root = GppRoot.InputXml(this, xml);
+                            GppRoot.InputXml(this, xml);
 
                         //  図形要素入力
                         }else if(xml.Name == "figure"){
