@@ -117,9 +117,8 @@ namespace Gpp
 			_gPen.Dispose();
 		}
 		
-		internal static GppRoot InputXml(GppParts pparts, XmlReader xml)
+		internal static GppRoot InputXml(GppParts parts, XmlReader xml)
 		{
-			GppParts parts = pparts;
 			parts.path = parts.ToString();
 			GppRoot root = parts.Root;
 
