@@ -733,21 +733,21 @@ namespace Gpp
 				}
 				pen.brushID = ParentPen.brushID;
 			}
-			if (pen.DrawDirection == 0 && ParentPen.DrawDirection != GppDrawDirection.non) {
+			if (pen.DrawDirection == GppDrawDirection.non && ParentPen.DrawDirection != GppDrawDirection.non) {
 				if (!cof) {
 					pen = (pen.Clone() as GppPen);
 					cof = true;
 				}
 				pen.DrawDirection = ParentPen.DrawDirection;
 			}
-			if (pen.BasePosition == 0 && ParentPen.BasePosition != GppBasePosition.non) {
+			if (pen.BasePosition == GppBasePosition.non && ParentPen.BasePosition != GppBasePosition.non) {
 				if (!cof) {
 					pen = (pen.Clone() as GppPen);
 					cof = true;
 				}
 				pen.BasePosition = ParentPen.BasePosition;
 			}
-			if (pen.SidePosition == 0 && ParentPen.SidePosition != GppSidePosition.non) {
+			if (pen.SidePosition == GppSidePosition.non && ParentPen.SidePosition != GppSidePosition.non) {
 				if (!cof) {
 					pen = (pen.Clone() as GppPen);
 					cof = true;
