@@ -1134,8 +1134,8 @@ namespace Gpp
 						GppBounds gb = layout.GetRect(view);
 						if (view.ClippingRegion != null) {
 							// 現在の領域内に限定する
-							orgRegion = (view.ClippingRegion.Clone() as Region);
-							vRegion = (view.ClippingRegion.Clone() as Region);
+							orgRegion = view.ClippingRegion.Clone();
+							vRegion = view.ClippingRegion.Clone();
 							vRegion.Intersect(gb.r);
 						}
 						else {
