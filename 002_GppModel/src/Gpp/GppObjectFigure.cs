@@ -706,58 +706,58 @@ namespace Gpp
 		internal override GppPen GetObjectPen(GppPen ParentPen)
 		{
 			GppPen pen = ParentPen.Get(_penID);
-			bool cof = false;
+			bool cloned = false;
 			if (pen.colorID == 0 && ParentPen.colorID != 0) {
 				pen = (pen.Clone() as GppPen);
-				cof = true;
+				cloned = true;
 				pen.colorID = ParentPen.colorID;
 			}
 			if (pen.fontID == 0 && ParentPen.fontID != 0) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.fontID = ParentPen.fontID;
 			}
 			if (pen.lineStyleID == 0 && ParentPen.lineStyleID != 0) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.lineStyleID = ParentPen.lineStyleID;
 			}
 			if (pen.brushID == 0 && ParentPen.brushID != 0) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.brushID = ParentPen.brushID;
 			}
 			if (pen.DrawDirection == GppDrawDirection.non && ParentPen.DrawDirection != GppDrawDirection.non) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.DrawDirection = ParentPen.DrawDirection;
 			}
 			if (pen.BasePosition == GppBasePosition.non && ParentPen.BasePosition != GppBasePosition.non) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.BasePosition = ParentPen.BasePosition;
 			}
 			if (pen.SidePosition == GppSidePosition.non && ParentPen.SidePosition != GppSidePosition.non) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.SidePosition = ParentPen.SidePosition;
 			}
 			if (pen.fillBrushID == 0 && ParentPen.fillBrushID != 0) {
-				if (!cof) {
+				if (!cloned) {
 					pen = (pen.Clone() as GppPen);
-					cof = true;
+					cloned = true;
 				}
 				pen.fillBrushID = ParentPen.fillBrushID;
 			}
