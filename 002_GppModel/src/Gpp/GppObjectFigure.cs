@@ -395,13 +395,13 @@ namespace Gpp
 								if (arg.Length == 1) {
 									string s = arg[0].Trim();
 									if (s.Length > 0) {
-										bool flag = false;
+										bool isPercent = false;
 										if (s.IndexOf("%") >= 0) {
 											s = s.Remove(s.IndexOf("%"));
-											flag = true;
+											isPercent = true;
 										}
 										float f = float.Parse(s);
-										if (flag)
+										if (isPercent)
 											f /= 100.0f;
 										figure.ScaleX = f;
 										figure.ScaleY = f;
@@ -411,25 +411,25 @@ namespace Gpp
 								if (arg.Length == 2) {
 									string s = arg[0].Trim();
 									if (s.Length > 0) {
-										bool flag = false;
+										bool isPercent = false;
 										if (s.IndexOf("%") >= 0) {
 											s = s.Remove(s.IndexOf("%"));
-											flag = true;
+											isPercent = true;
 										}
 										float f = float.Parse(s);
-										if (flag)
+										if (isPercent)
 											f /= 100.0f;
 										figure.ScaleX = f;
 									}
 									s = arg[1].Trim();
 									if (s.Length > 0) {
-										bool flag = false;
+										bool isPercent = false;
 										if (s.IndexOf("%") >= 0) {
 											s = s.Remove(s.IndexOf("%"));
-											flag = true;
+											isPercent = true;
 										}
 										float f = float.Parse(s);
-										if (flag)
+										if (isPercent)
 											f /= 100.0f;
 										figure.ScaleY = f;
 									}
