@@ -239,12 +239,12 @@ namespace Gpp
 						// オブジェクトパス名属性？
 						else if (aname == "path" && figure == null) {
 							// パス解析
-							GppParts figureParts1 = pparts.GetPathParts(avalue);
-							if (figureParts1 == null)
+							GppParts pathParts = pparts.GetPathParts(avalue);
+							if (pathParts == null)
 								figureParts.Abort(figureParts.path + ": 更新オブジェクトパス異常 " + aname + "=" + avalue);
 
 							// オブジェクトのパス名（figure）を付け替える
-							figureParts = figureParts1;
+							figureParts = pathParts;
 							pparts = figureParts - 1;
 
 							// パスが指すオブジェクトを更新する
