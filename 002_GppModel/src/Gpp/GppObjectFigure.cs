@@ -878,12 +878,12 @@ namespace Gpp
 				// レイアウト要素が表示する必要があるか？
 				if (cLayout.Display) {
 					// オブジェクトの描画範囲を取得して、合成する
-					GraphicsPath gpath2 = cLayout.Object.GetRegion(view, cLayout);
-					if (gpath2 != null) {
+					GraphicsPath childPath = cLayout.Object.GetRegion(view, cLayout);
+					if (childPath != null) {
 						if (gpath == null)
 							gpath = new GraphicsPath();
-						gpath.AddPath(gpath2, false);
-						gpath2.Dispose();
+						gpath.AddPath(childPath, false);
+						childPath.Dispose();
 					}
 				}
 			}
