@@ -1022,7 +1022,7 @@ namespace Gpp
 
 								// バッファリング処理
 								Graphics orgg = view.g;
-								Region orgRegion2 = view.ClippingRegion;
+								Region orgClippingRegion = view.ClippingRegion;
 								float orgViewX = view.ViewX;
 								float orgViewY = view.ViewY;
 								view.g = g;
@@ -1083,7 +1083,7 @@ namespace Gpp
 								view.ViewX = orgViewX;
 								view.ViewY = orgViewY;
 								view.g = orgg;
-								view.ClippingRegion = orgRegion2;
+								view.ClippingRegion = orgClippingRegion;
 								g.Dispose();
 							}
 
@@ -1239,7 +1239,7 @@ namespace Gpp
 
 								// バッファリング処理
 								Graphics orgg = view.g;
-								Region orgRegion2 = view.ClippingRegion;
+								Region orgClippingRegion = view.ClippingRegion;
 								float orgViewX = view.ViewX;
 								float orgViewY = view.ViewY;
 								view.g = g;
@@ -1300,7 +1300,7 @@ namespace Gpp
 								view.ViewX = orgViewX;
 								view.ViewY = orgViewY;
 								view.g = orgg;
-								view.ClippingRegion = orgRegion2;
+								view.ClippingRegion = orgClippingRegion;
 								g.Dispose();
 							}
 
