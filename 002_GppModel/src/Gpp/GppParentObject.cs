@@ -67,7 +67,7 @@ namespace Gpp
 		{
 			set
 			{
-				layerNo = (value < 16) ? (byte)value : (byte)(15);
+				layerNo = (value < GppLayerDrawer.MaxLayerNo) ? value : (byte)(GppLayerDrawer.MaxLayerNo - 1);
 			}
 			get
 			{
