@@ -87,7 +87,7 @@ namespace  Gpp {
 		// コピー用コンストラクタ
 		//
 		public GppObjectImageFigure( GppObjectImageFigure Object, string Name )
-			:  base( (GppSimpleObject)Object, Name )
+			:  base( Object, Name )
 		{
 			_rect = Object._rect ;
 			_image = (  (Object._image != null) ? (  Object._image.Clone() as Bitmap  ) : (null)  ) ;
