@@ -137,11 +137,11 @@ namespace  Gpp {
 							if ( val.Length > 0 )  name = val ;
 						}  else
 						if ( att == "path"   &&  figure == null ) {	// 更新対象オブジェクトパス
-							GppParts temp = pparts.GetPathParts( val ) ;	// オブジェクトパス検索
-							if ( temp == null || temp.currentObject.Type != GppObjectType.ImageFigure ) {
-								parts.Abort(  parts.path + ": 更新オブジェクト" + (  (temp == null) ? ("パス") : ("タイプ")  ) + "異常 " + att + "=" + val  ) ;
+							GppParts pathParts = pparts.GetPathParts( val ) ;	// オブジェクトパス検索
+							if ( pathParts == null || pathParts.currentObject.Type != GppObjectType.ImageFigure ) {
+								parts.Abort(  parts.path + ": 更新オブジェクト" + (  (pathParts == null) ? ("パス") : ("タイプ")  ) + "異常 " + att + "=" + val  ) ;
 							}
-							parts = temp ;	// 更新オブジェクトへ
+							parts = pathParts ;	// 更新オブジェクトへ
 							figure = parts.Renew() as GppObjectImageFigure ;	// 複写作成(前と同じオブジェクトかもしれぬ)
 							parts.path = parts.ToString() ;	// 位置補正
 						}  else {
