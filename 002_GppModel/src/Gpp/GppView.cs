@@ -614,7 +614,7 @@ namespace Gpp
 		}
 		internal bool CheckOmitted(GppOmittedFlag flag)
 		{
-			return ((byte)(byte)flag & (byte)_omittedDraw) != (byte)flag;
+			return ((byte)flag & (byte)_omittedDraw) != (byte)flag;
 		}
 		internal void ReDraw(GppLayout layout)
 		{
