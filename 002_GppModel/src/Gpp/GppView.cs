@@ -51,7 +51,7 @@ namespace Gpp
 
 		private GppOmittedFlag _omittedDraw = GppOmittedFlag.Non;
 
-		private bool[] _layerDisplayFlag = new bool[16];
+		private bool[] _layerDisplayFlag = new bool[GppLayerDrawer.MaxLayerNo];
 		private Pen _gpen;
 		private GppPen _topPen;
 		private Matrix _topTrans;
