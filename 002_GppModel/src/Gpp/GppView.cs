@@ -407,8 +407,7 @@ namespace Gpp
 				device_g.Clip.MakeEmpty();
 			}
 
-			Region Clipping = null; 
-			Clipping = _GetReDrawRegion(ClipRegion);
+			Region Clipping = _GetReDrawRegion(ClipRegion);
 
 			if (!Clipping.IsEmpty(_gDevice))
 			{
