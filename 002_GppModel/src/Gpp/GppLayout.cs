@@ -355,7 +355,7 @@ namespace Gpp
 					float linewidth = gpen.LineWidth * scale;
 						pen.Width	= linewidth < 1f ? 1 : (int)(linewidth + 0.5);
 					if(gpen.DashStyle != DashStyle.Solid && gpen.DashPattern != null)
-					{	float[] dash = dash = gpen.DashPattern.Clone() as float[];
+					{	float[] dash = gpen.DashPattern.Clone() as float[];
 						for(int i=0;i<dash.Length;i++)
 						{	dash[i] = gpen.LineWidth * gpen.DashPattern[i] * scale / pen.Width;		}
 						pen.DashPattern = dash;
@@ -422,7 +422,7 @@ namespace Gpp
 						float linewidth = gpen.LineWidth * scale;
 						pen.Width	= linewidth < 1f ? 1 : (int)(linewidth + 0.5);
 						if(gpen.DashStyle != DashStyle.Solid && gpen.DashPattern != null)
-						{	float[] dash = dash = gpen.DashPattern.Clone() as float[];
+						{	float[] dash = gpen.DashPattern.Clone() as float[];
 							for(int i=0;i<dash.Length;i++)
 							{	dash[i] = gpen.LineWidth * gpen.DashPattern[i] * scale / pen.Width;		}
 							pen.DashPattern = dash;
@@ -468,7 +468,7 @@ namespace Gpp
 						float linewidth = gpen.LineWidth * scale;
 							pen.Width	= linewidth < 1f ? 1 : (int)(linewidth + 0.5);
 						if(gpen.DashStyle != DashStyle.Solid && gpen.DashPattern != null)
-						{	float[] dash = dash = gpen.DashPattern.Clone() as float[];
+						{	float[] dash = gpen.DashPattern.Clone() as float[];
 							for(int i=0;i<dash.Length;i++)
 							{	dash[i] = gpen.LineWidth * gpen.DashPattern[i] * scale / pen.Width;		}
 							pen.DashPattern = dash;
