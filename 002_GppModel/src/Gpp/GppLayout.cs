@@ -691,15 +691,15 @@ namespace Gpp
 			{	_childs[i].Index = i;											}
 		}
 		public GppLayoutChilds GetOverlapChilds(GppView view,RectangleF rect)
-		{	GppLayoutChilds layout = new GppLayoutChilds();
+		{	GppLayoutChilds overlapChilds = new GppLayoutChilds();
 			if(!rect.IsEmpty)
 			{	foreach(GppLayout child in _childs)
 				{	GppBounds childbounds = child.GetBounds(view);
 					if(childbounds.IsOverlap(rect))
-					{	layout.Add(child);	}
+					{	overlapChilds.Add(child);	}
 				}
 			}
-			return( layout );
+			return( overlapChilds );
 		}
 
 		//	キャッシュをリセットする
