@@ -50,7 +50,7 @@ namespace Gpp
 		//
 		public GppLayout(GppParentLayout LayoutParent,GppObject Object)
 		{	if(Object == null)
-			{	throw( new InvalidProgramException(string.Format("GppLayout: 引数異常")));	}
+			{	throw( new InvalidProgramException("GppLayout: 引数異常"));	}
 			_layoutID		= Object.root.layouts.Add(this) + 1;							//インスタンス識別を登録
 			_parent			= LayoutParent;
 			_object			= Object;
