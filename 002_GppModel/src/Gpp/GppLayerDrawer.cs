@@ -286,10 +286,10 @@ namespace Gpp{
 				view.g.DrawImage(image , rect);
 			}
 			else {
-				System.Drawing.Imaging.ColorPalette save2 = image.Palette;
+				System.Drawing.Imaging.ColorPalette savePalette = image.Palette;
 				image.Palette = palette;
 				view.g.DrawImage(image , rect);
-				image.Palette = save2;
+				image.Palette = savePalette;
 			}
 
 			view.g.Transform = save;
