@@ -50,7 +50,7 @@ namespace Gpp {
 		#region IEnumerable<GppLayout> メンバ
 
 		public IEnumerator<GppLayout> GetEnumerator() {
-			return (IEnumerator<GppLayout>)_list.GetEnumerator();
+			return _list.GetEnumerator();
 		}
 
 		#endregion
