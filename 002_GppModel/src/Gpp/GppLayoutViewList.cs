@@ -48,7 +48,7 @@ namespace  Gpp {
 					;
 				}  else {
 					for ( int i = _list.Count ; !( i > index ) ; ++i ) {
-						_list.Add( (GppLayoutView)null ) ;
+						_list.Add( null ) ;
 					}
 				}
 
@@ -65,7 +65,7 @@ namespace  Gpp {
 					;
 				}  else {
 					for ( int i = _list.Count ; !( i > index ) ; ++i ) {
-						_list.Add( (GppLayoutView)null ) ;
+						_list.Add( null ) ;
 					}
 				}
 				_list[index] = value ;
@@ -90,7 +90,7 @@ namespace  Gpp {
 		{
 			if ( index >= 0  &&  index < _list.Count  &&  _list[index] != null ) {
 				_list[index].Dispose() ;
-				_list[index] = (GppLayoutView)null ;
+				_list[index] = null ;
 				return  (true) ;
 			}  else {
 				return  (false) ;
@@ -104,7 +104,7 @@ namespace  Gpp {
 				GppLayoutView view = _list[i] ;
 				if ( view != null ) {
 					view.Dispose() ;
-					_list[i] = (GppLayoutView)null ;
+					_list[i] = null ;
 				}
 			}
 			_list.Clear() ;
