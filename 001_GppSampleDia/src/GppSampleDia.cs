@@ -932,7 +932,7 @@ namespace GppSampleDia {
       }
 
       // 時刻欄の表示に使用する図形パーツにスケールを記憶
-      time.Get().Attribute = (object)scaleX;
+      time.Get().Attribute = scaleX;
 
       // 時刻欄の下端位置を求める
       float DiaTime_Y = 時刻欄.Height * pixToMM;
@@ -1079,7 +1079,7 @@ namespace GppSampleDia {
           time.Add(tempObjFig7);
           tempObjFig7.Sx = x0;
           tempObjFig7.Sy = 0F;
-          GppParts tempPats4 = time + (GppObject)tempObjFig7;
+          GppParts tempPats4 = time + tempObjFig7;
           tempPats4.Add(時間背景図形);
 
           // アイキャッチ
@@ -1138,7 +1138,7 @@ namespace GppSampleDia {
       }
 
       // 駅名欄の表示に使用する図形パーツにスケールを記憶
-      station.Get().Attribute = (object)scaleY;
+      station.Get().Attribute = scaleY;
 
       GppObjectTextFigure EkiNameTextFigure = (ダイヤ図部品 + "駅名文字").Get() as GppObjectTextFigure;
       GppPen EkiNamePen = EkiNameTextFigure.Pen;
@@ -1271,7 +1271,7 @@ namespace GppSampleDia {
           dia.Add(tempObjFig14);
           tempObjFig14.Sx = x0;
           tempObjFig14.Sy = 0F;
-          GppParts tempPats9 = dia + (GppObject)tempObjFig14;
+          GppParts tempPats9 = dia + tempObjFig14;
           tempPats9.Add(Text);
         }
       } else {
@@ -1315,7 +1315,7 @@ namespace GppSampleDia {
           float x0 = index * 時間単位幅;
           GppObjectFigure tempObjFig17 = (dia + ("DHS" + (index + 開始時刻))).Renew() as GppObjectFigure;
           tempObjFig17.Sx = x0;
-          GppParts tempPats12 = dia + (GppObject)tempObjFig17;
+          GppParts tempPats12 = dia + tempObjFig17;
           tempPats12.ReDisplay();
         }
       }
@@ -1840,9 +1840,9 @@ namespace GppSampleDia {
         string piname = i.ToString("00") + "-";
 
         // 時刻と駅位置から座標を求める
-        float x0 = (float)st.stime * ((float)時間単位幅 / 3600F);
+        float x0 = (float)st.stime * (時間単位幅 / 3600F);
         float y0 = 駅情報リスト[st.sindex].表示位置;
-        float x1 = (float)st.etime * ((float)時間単位幅 / 3600F);
+        float x1 = (float)st.etime * (時間単位幅 / 3600F);
         float y1 = 駅情報リスト[st.eindex].表示位置;
         CVector vec = new CVector(x0, y0, x1, y1);
         
@@ -2352,7 +2352,7 @@ namespace GppSampleDia {
         if (outx >= 0) {
           int w = (int)(ダイヤ図欄幅 * mmToPix);
           if (outx + ダイヤ図欄.Parent.Width > w) {
-            outx = w - (int)ダイヤ図欄.Parent.Width;
+            outx = w - ダイヤ図欄.Parent.Width;
             if (outx < 0) {
               outx = 0;
             }
@@ -2670,12 +2670,12 @@ namespace GppSampleDia {
           SideMousePos = e.X;
 
           // x座標算出
-          int outx = (int)(((float)ダイヤ表示幅 / (float)(横スクロールバー.Width)) * SideMousePos) - ((int)横スクロールバー.Width / 2);
+          int outx = (int)(((float)ダイヤ表示幅 / (float)(横スクロールバー.Width)) * SideMousePos) - (横スクロールバー.Width / 2);
 
           // ダイヤ図欄相対位置の変更（X座標更新）
           if (outx >= 0) {
             if (outx + 横スクロールバー.Width > ダイヤ表示幅) {
-              outx = ダイヤ表示幅 - (int)(横スクロールバー.Width);
+              outx = ダイヤ表示幅 - 横スクロールバー.Width;
             }
           } else {
             outx = 0;
@@ -2717,12 +2717,12 @@ namespace GppSampleDia {
         SideMousePos = e.X;
 
         // x座標算出
-        int outx = (int)(((float)ダイヤ表示幅 / (float)(横スクロールバー.Width)) * SideMousePos) - ((int)横スクロールバー.Width / 2);
+        int outx = (int)(((float)ダイヤ表示幅 / (float)(横スクロールバー.Width)) * SideMousePos) - (横スクロールバー.Width / 2);
 
         // ダイヤ図欄相対位置の変更（X座標更新）
         if (outx >= 0) {
           if (outx + 横スクロールバー.Width > ダイヤ表示幅) {
-            outx = ダイヤ表示幅 - (int)(横スクロールバー.Width);
+            outx = ダイヤ表示幅 - 横スクロールバー.Width;
           }
         } else {
           outx = 0;
@@ -2889,12 +2889,12 @@ namespace GppSampleDia {
           VertMousePos = e.Y;
 
           // y座標の算出
-          int outy = (int)(((float)ダイヤ表示高さ / (float)(縦スクロールバー.Height)) * VertMousePos) - ((int)縦スクロールバー.Height / 2);
+          int outy = (int)(((float)ダイヤ表示高さ / (float)(縦スクロールバー.Height)) * VertMousePos) - (縦スクロールバー.Height / 2);
 
           // ダイヤ図欄相対位置の変更（OutY座標更新）
           if (outy >= 0) {
             if (outy + 縦スクロールバー.Height > ダイヤ表示高さ) {
-              outy = ダイヤ表示高さ - (int)(縦スクロールバー.Height);
+              outy = ダイヤ表示高さ - 縦スクロールバー.Height;
             }
           } else {
             outy = 0;
@@ -2936,12 +2936,12 @@ namespace GppSampleDia {
         VertMousePos = e.Y;
 
         // y座標の算出
-        int outy = (int)(((float)ダイヤ表示高さ / (float)(縦スクロールバー.Height)) * VertMousePos) - ((int)縦スクロールバー.Height / 2);
+        int outy = (int)(((float)ダイヤ表示高さ / (float)(縦スクロールバー.Height)) * VertMousePos) - (縦スクロールバー.Height / 2);
 
         // ダイヤ図欄相対位置の変更（OutY座標更新）
         if (outy >= 0) {
           if (outy + 縦スクロールバー.Height > ダイヤ表示高さ) {
-            outy = ダイヤ表示高さ - (int)(縦スクロールバー.Height);
+            outy = ダイヤ表示高さ - 縦スクロールバー.Height;
           }
         } else {
           outy = 0;
