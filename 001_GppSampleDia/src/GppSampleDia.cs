@@ -662,8 +662,7 @@ namespace GppSampleDia {
       // ダイヤ図描画部の初期化
       ダイヤ図描画 = new GppView(ダイヤ図部品 + "Dia");
       ダイヤ図描画.SmoothingMode = AntiAlias;
-      Graphics gd1 = ダイヤ図欄.CreateGraphics();
-      ダイヤ図描画.SetBufferingDevice(gd1, GraphicsUnit.Millimeter); 
+      ダイヤ図描画.SetBufferingDevice(ダイヤ図欄.CreateGraphics(), GraphicsUnit.Millimeter); 
       ダイヤ図描画.SetView(ダイヤ図欄.Parent, ダイヤ図欄);       
       fp.SetBrush("ダイヤ図欄背景色");
       ダイヤ図描画.BackgroundColor = fp.BrushColor;
@@ -672,8 +671,7 @@ namespace GppSampleDia {
       時刻欄.Width = ダイヤ図欄.Width;
       時刻欄描画 = new GppView(ダイヤ図部品 + "Time");
       時刻欄描画.SmoothingMode = AntiAlias;
-      Graphics gd2 = 時刻欄.CreateGraphics();
-      時刻欄描画.SetBufferingDevice(gd2, GraphicsUnit.Millimeter); 
+      時刻欄描画.SetBufferingDevice(時刻欄.CreateGraphics(), GraphicsUnit.Millimeter); 
       時刻欄描画.SetView(時刻欄.Parent, 時刻欄);       
       fp.SetBrush("時刻欄背景色");
       時刻欄描画.BackgroundColor = fp.BrushColor;
@@ -681,8 +679,7 @@ namespace GppSampleDia {
       駅名欄.Height = ダイヤ図欄.Height;
       駅名欄描画 = new GppView(ダイヤ図部品 + "StName");
       駅名欄描画.SmoothingMode = AntiAlias;
-      Graphics gd3 = 駅名欄.CreateGraphics();
-      駅名欄描画.SetBufferingDevice(gd3, GraphicsUnit.Millimeter); 
+      駅名欄描画.SetBufferingDevice(駅名欄.CreateGraphics(), GraphicsUnit.Millimeter); 
       駅名欄描画.SetView(駅名欄.Parent, 駅名欄);       
       fp.SetBrush("駅名欄背景色");
       駅名欄描画.BackgroundColor = fp.BrushColor;
@@ -690,16 +687,14 @@ namespace GppSampleDia {
       // 縦、横バー描画部初期化
       横バー描画 = new GppView(ダイヤ図部品 + "SideBar");
       横バー描画.SmoothingMode = AntiAlias;
-      Graphics gd4 = 横スクロールバー.CreateGraphics();
-      横バー描画.SetBufferingDevice(gd4, GraphicsUnit.Millimeter); 
+      横バー描画.SetBufferingDevice(横スクロールバー.CreateGraphics(), GraphicsUnit.Millimeter); 
       横バー描画.SetView(横スクロールバー);       
       fp.SetBrush("スクロールバー背景色");
       横バー描画.BackgroundColor = fp.BrushColor;
 
       縦バー描画 = new GppView(ダイヤ図部品 + "VertBar");
       縦バー描画.SmoothingMode = AntiAlias;
-      Graphics gd5 = 縦スクロールバー.CreateGraphics();
-      縦バー描画.SetBufferingDevice(gd5, GraphicsUnit.Millimeter); 
+      縦バー描画.SetBufferingDevice(縦スクロールバー.CreateGraphics(), GraphicsUnit.Millimeter); 
       縦バー描画.SetView(縦スクロールバー);       
       fp.SetBrush("スクロールバー背景色");
       縦バー描画.BackgroundColor = fp.BrushColor;
@@ -2121,8 +2116,7 @@ namespace GppSampleDia {
     /// 印刷動作
     /// </summary>
     private void PrintPage(object sender, PrintPageEventArgs e) {
-      Graphics SysGraphics = e.Graphics;
-      ダイヤ図印刷.SetDevice(SysGraphics, GraphicsUnit.Millimeter);
+      ダイヤ図印刷.SetDevice(e.Graphics, GraphicsUnit.Millimeter);
       // 用紙サイズ（1/100インチ単位）をmm単位に変換する
       float cw = e.PageBounds.Width / 100F * 25.4F;
       float ch = e.PageBounds.Height / 100F * 25.4F;
@@ -2198,8 +2192,7 @@ namespace GppSampleDia {
     /// </summary>
     private void ダイヤ図欄_MouseDown(object sender, MouseEventArgs e) {
       GppParts dia = ダイヤ図部品 + "Dia";
-      GppSelectedObject SelObj = GppSelectedObject.PartsAll1ParentOnly; 
-      GppPartsList pl = ダイヤ図描画.GetPartsOnPointer(dia, SelObj, new Point(e.X, e.Y));
+      GppPartsList pl = ダイヤ図描画.GetPartsOnPointer(dia, GppSelectedObject.PartsAll1ParentOnly, new Point(e.X, e.Y));
 
       // スジ本体のパーツを検索し起点情報と存在チェックを確認する
       駅間スジクラス st = null;
@@ -2442,8 +2435,7 @@ namespace GppSampleDia {
       } else {
         // ダイヤ図台帳座標のパーツを取る
         GppParts dia = ダイヤ図部品 + "Dia";
-        GppSelectedObject so = GppSelectedObject.PartsAll1ParentOnly; 
-        GppPartsList pl = ダイヤ図描画.GetPartsOnPointer(dia, so, new Point(e.X, e.Y));
+        GppPartsList pl = ダイヤ図描画.GetPartsOnPointer(dia, GppSelectedObject.PartsAll1ParentOnly, new Point(e.X, e.Y));
 
         // スジ本体のパーツを検索し起点情報と存在チェックを確認する
         GppParts sp = null;
