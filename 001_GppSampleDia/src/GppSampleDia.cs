@@ -2650,7 +2650,7 @@ namespace GppSampleDia {
       GppParts sp = ダイヤ図部品 + "SideBar.描画枠線図形";
       if (sp != null) { 
         GppParts side = ダイヤ図部品 + "SideBar";
-        GppObjectList sol = 横バー描画.GetObjectsOnPointer(side, 0, new Point(e.X, e.Y));
+        GppObjectList sol = 横バー描画.GetObjectsOnPointer(side, GppSelectedObject.None, new Point(e.X, e.Y));
         if (sol.Get("L") != null) {
           SideMagnifyDrag = -1;
           SideMousePos = e.X;
@@ -2687,7 +2687,7 @@ namespace GppSampleDia {
       // スクロールバーサイズ変更のハンドル位置を判定
       if (!SideMouseDrag && SideMagnifyDrag == 0) {
         GppParts side = ダイヤ図部品 + "SideBar";
-        GppObjectList sol = 横バー描画.GetObjectsOnPointer(side, 0, new Point(e.X, e.Y));
+        GppObjectList sol = 横バー描画.GetObjectsOnPointer(side, GppSelectedObject.None, new Point(e.X, e.Y));
         if (sol.Get("L") != null) {
           if (SideMouseCursor == null) {
             SideMouseCursor = 横スクロールバー.Cursor;
@@ -2869,7 +2869,7 @@ namespace GppSampleDia {
       GppParts sp = ダイヤ図部品 + "VertBar.描画枠線図形";
       if (sp != null) { 
         GppParts vert = ダイヤ図部品 + "VertBar";
-        GppObjectList sol = 縦バー描画.GetObjectsOnPointer(vert, 0, new Point(e.X, e.Y));
+        GppObjectList sol = 縦バー描画.GetObjectsOnPointer(vert, GppSelectedObject.None, new Point(e.X, e.Y));
         if (sol.Get("U") != null) {
           VertMagnifyDrag = -1;
           VertMousePos = e.Y;
@@ -2906,7 +2906,7 @@ namespace GppSampleDia {
       // スクロールバーサイズ変更のハンドル位置を判定
       if (!VertMouseDrag && VertMagnifyDrag == 0) {
         GppParts vert = ダイヤ図部品 + "VertBar";
-        GppObjectList sol = 縦バー描画.GetObjectsOnPointer(vert, 0, new Point(e.X, e.Y));
+        GppObjectList sol = 縦バー描画.GetObjectsOnPointer(vert, GppSelectedObject.None, new Point(e.X, e.Y));
         if (sol.Get("U") != null) {
           if (VertMouseCursor == null) {
             VertMouseCursor = 縦スクロールバー.Cursor;
