@@ -1773,7 +1773,7 @@ namespace GppSampleDia {
 
       // スジ座標のみ更新
       GppParts sujiParts = dia + "SUJI";
-      GppObjectFigure sujiFrame = sujiParts.Renew() as GppObjectFigure;;
+      GppObjectFigure sujiFrame = sujiParts.Renew() as GppObjectFigure;
       sujiFrame.ScaleX = scaleX;
       sujiFrame.ScaleY = scaleY;
 
@@ -2237,7 +2237,7 @@ namespace GppSampleDia {
           for (int i = 0; i < SelParts.Count; i++) {
             GppParts parts = SelParts[i];
             if (parts.Name.Length >= 4 && parts.Name.Substring(0,4) == "SEL-") {
-              GppObject hObj = parts.Renew();;
+              GppObject hObj = parts.Renew();
               hObj.Transparent = true;
             }
           }
@@ -2288,7 +2288,7 @@ namespace GppSampleDia {
             wp = parts;
             // 選択解除を行う
             if (parts.Name.Length >= 4 && parts.Name.Substring(0,4) == "SEL-") {
-              GppObject hObj = parts.Renew();;
+              GppObject hObj = parts.Renew();
               hObj.Transparent = true;
             }
             SelParts.Remove(i);
@@ -2537,7 +2537,7 @@ namespace GppSampleDia {
           GppParts work = SelParts[i];
           if ((work - 1).ID == SingleSelParts.ID) {
             if (work.Name.Length >= 4 && work.Name.Substring(0,4) == "SEL-") {
-              GppObject hObj = work.Renew();;
+              GppObject hObj = work.Renew();
               hObj.Transparent = true;
             }
             SelParts.Remove(i);
@@ -2552,7 +2552,7 @@ namespace GppSampleDia {
         for (int i = 0; i < SelParts.Count; i++) {
           GppParts work = SelParts[i];
           if (work.Name.Length >= 4 && work.Name.Substring(0,4) == "SEL-") {
-            GppObject hObj = work.Renew();;
+            GppObject hObj = work.Renew();
             hObj.Transparent = true;
           }
         }
@@ -3193,7 +3193,7 @@ namespace GppSampleDia {
                 }
               }
               if (!exists) { 
-                GppObject hObj = work.Renew();;
+                GppObject hObj = work.Renew();
                 hObj.Transparent = false;
                 SelParts.Add(work);
                 SetPartsColor(work, "選択色");
@@ -3227,7 +3227,7 @@ namespace GppSampleDia {
                 }
               }
               if (!exists) { 
-                GppObject hObj = work.Renew();;
+                GppObject hObj = work.Renew();
                 hObj.Transparent = false;
                 SelParts.Add(work);
                 SetPartsColor(work, "選択色");
@@ -3271,7 +3271,7 @@ namespace GppSampleDia {
         for (int i = 0; i < SelParts.Count; i++) {
           GppParts parts = SelParts[i];
           if (parts.Name.Length >= 4 && parts.Name.Substring(0,4) == "SEL-") {
-            GppObject hObj = parts.Renew();;
+            GppObject hObj = parts.Renew();
             hObj.Transparent = true;
           }
         }
