@@ -1070,21 +1070,21 @@ namespace GppSampleDia {
         float x0 = index * 時間単位幅;
         GppParts tempParts = time + ("HS" + (index + 開始時刻));
         if (tempParts == null) {
-          GppObjectFigure tempObjFig7 = new GppObjectFigure(Root, "HS" + (index + 開始時刻));
-          time.Add(tempObjFig7);
-          tempObjFig7.Sx = x0;
-          tempObjFig7.Sy = 0F;
-          GppParts tempPats4 = time + tempObjFig7;
-          tempPats4.Add(時間背景図形);
+          GppObjectFigure hsFigure = new GppObjectFigure(Root, "HS" + (index + 開始時刻));
+          time.Add(hsFigure);
+          hsFigure.Sx = x0;
+          hsFigure.Sy = 0F;
+          GppParts hsParts = time + hsFigure;
+          hsParts.Add(時間背景図形);
 
           // アイキャッチ
-          GppObjectFigure tempObjFig8 = new GppObjectFigure(Root, "TH" + (index + 開始時刻));
-          tempObjFig8.Buffering = true;
-          tempObjFig8.Sx = 0F;
-          tempObjFig8.Sy = DiaTime_Y - 5 - TimePen.Font.Size / 2F;
-          tempObjFig8.ScaleX = 1.5F * (scaleX >= 1 ? 1 : scaleX);   // 縮み過ぎないように対処
-          tempPats4.Add(tempObjFig8);
-          GppParts tempPats5 = tempPats4 + tempObjFig8.Name;
+          GppObjectFigure thFigure = new GppObjectFigure(Root, "TH" + (index + 開始時刻));
+          thFigure.Buffering = true;
+          thFigure.Sx = 0F;
+          thFigure.Sy = DiaTime_Y - 5 - TimePen.Font.Size / 2F;
+          thFigure.ScaleX = 1.5F * (scaleX >= 1 ? 1 : scaleX);   // 縮み過ぎないように対処
+          hsParts.Add(thFigure);
+          GppParts thParts = hsParts + thFigure.Name;
           System.String name = "";
 
           // 時刻欄 表示文字列の作成
@@ -1097,19 +1097,19 @@ namespace GppSampleDia {
           GppObjectTextFigure TextFigure = TimeTextFigure.Clone() as GppObjectTextFigure;
           TextFigure.Location = new PointF(0F,0F);
           TextFigure.String = name;
-          tempPats5.Add(TextFigure);
+          thParts.Add(TextFigure);
 
           if (index == 0) {
             // 先頭の時刻は文字列を半分にし左側に合わせる
-            GppBounds bd0 = tempPats5.Bounds;
+            GppBounds bd0 = thParts.Bounds;
             if (!bd0.IsEmpty) {
-              tempObjFig8.Sx += (bd0.Width / 2F);
+              thFigure.Sx += (bd0.Width / 2F);
             }
           } else if (index == (終了時刻 - 開始時刻)) {
             // 最終時刻は文字列を半分にし右側に合わせる
-            GppBounds bd1 = tempPats5.Bounds;
+            GppBounds bd1 = thParts.Bounds;
             if (!bd1.IsEmpty) {
-              tempObjFig8.Sx -= (bd1.Width / 2F);
+              thFigure.Sx -= (bd1.Width / 2F);
             }
           }
         } else {
@@ -1143,8 +1143,8 @@ namespace GppSampleDia {
         fp0.SetLineStyle("駅線");
         for (int i = 0; i < 駅情報リスト.Count; i++) {
           // 駅情報リストから駅情報を取得し、駅線と駅名を作成する
-          駅情報クラス Ressya = 駅情報リスト[i];
-          float DiaStation_Y = Ressya.表示位置 * scaleY;
+          駅情報クラス Eki = 駅情報リスト[i];
+          float DiaStation_Y = Eki.表示位置 * scaleY;
           GppObjectLineFigure Line = new GppObjectLineFigure(Root, "EL" + i.ToString());
           Line.Pen = fp0;
           Line.AddLine(0F, DiaStation_Y, EkiNameWidth, DiaStation_Y);
@@ -1155,14 +1155,14 @@ namespace GppSampleDia {
           Text.Sy = 0F;
           Text.ScaleY = (scaleY >= 1 ? 1 : scaleY);
           station.Add(Text);
-          GppParts tempPats6 = station + Text.Name;
+          GppParts stationNameParts = station + Text.Name;
           GppObjectTextFigure TextFigure = EkiNameTextFigure.Clone() as GppObjectTextFigure;
           TextFigure.Location = new PointF(0F, 0F);
-          TextFigure.String = Ressya.名称;
-          tempPats6.Add(TextFigure);
+          TextFigure.String = Eki.名称;
+          stationNameParts.Add(TextFigure);
 
           // 駅名位置修正
-          GppBounds bd = tempPats6.Bounds;
+          GppBounds bd = stationNameParts.Bounds;
           if (!bd.IsEmpty) {
             Text.Sy = DevicePos(DiaStation_Y - bd.Height / 2F + 0.2F); 
           }
@@ -1170,19 +1170,19 @@ namespace GppSampleDia {
       } else {
         for (int i = 0; i < 駅情報リスト.Count; i++) {
           // 駅情報リストから駅情報を取得し、駅線と駅名の位置を更新する
-          駅情報クラス Ressya = 駅情報リスト[i];
-          float DiaStation_Y = Ressya.表示位置 * scaleY;
+          駅情報クラス Eki = 駅情報リスト[i];
+          float DiaStation_Y = Eki.表示位置 * scaleY;
 
-          GppObjectLineFigure tempObjLine5 = (station + ("EL" + i.ToString())).Renew() as GppObjectLineFigure;
-          tempObjLine5.Clear();
-          tempObjLine5.AddLine(0F, DiaStation_Y, EkiNameWidth, DiaStation_Y);
+          GppObjectLineFigure stationLine = (station + ("EL" + i.ToString())).Renew() as GppObjectLineFigure;
+          stationLine.Clear();
+          stationLine.AddLine(0F, DiaStation_Y, EkiNameWidth, DiaStation_Y);
 
-          GppParts tempPats8 = station + ("EN" + i.ToString());
-          GppObjectFigure tempObjFig11 = tempPats8.Renew() as GppObjectFigure;
+          GppParts stationNameParts = station + ("EN" + i.ToString());
+          GppObjectFigure stationNameFigure = stationNameParts.Renew() as GppObjectFigure;
 
           // 駅名位置修正
-          GppBounds bd = tempPats8.Bounds;
-          tempObjFig11.Sy = DevicePos(DiaStation_Y - bd.Height / 2F + 0.2F);
+          GppBounds bd = stationNameParts.Bounds;
+          stationNameFigure.Sy = DevicePos(DiaStation_Y - bd.Height / 2F + 0.2F);
         }
       }
     }
@@ -1219,88 +1219,88 @@ namespace GppSampleDia {
         fp4.SetLineStyle("1分目線");
 
         // ダイヤ時間背景 部品
-        GppObjectFigure Text = new GppObjectFigure(Root, "ダイヤ時間背景");
-        ダイヤ図部品.Add(Text);
-        Text.Buffering = true;
+        GppObjectFigure 時間背景図形 = new GppObjectFigure(Root, "ダイヤ時間背景");
+        ダイヤ図部品.Add(時間背景図形);
+        時間背景図形.Buffering = true;
         time = ダイヤ図部品 + "ダイヤ時間背景";
 
-        GppObjectLineFigure Line5 = new GppObjectLineFigure(Root, "LH");
-        Line5.Pen = fp0;
-        Line5.AddLine(0F, 0F, 0F, DiaHeight);
-        time.Add(Line5);
+        GppObjectLineFigure hourLine = new GppObjectLineFigure(Root, "LH");
+        hourLine.Pen = fp0;
+        hourLine.AddLine(0F, 0F, 0F, DiaHeight);
+        time.Add(hourLine);
 
         for (int i = 1; i < 60; i++) {
           float x = (時間単位幅 / 60F) * i;
 
           if (i % 30 == 0) {
             // 線
-            GppObjectLineFigure Line6 = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
-            Line6.AddLine(x, 0F, x, DiaHeight);
-            Line6.Pen = fp1;
-            time.Add(Line6);
+            GppObjectLineFigure minuteLine = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
+            minuteLine.Pen = fp1;
+            time.Add(minuteLine);
           } else if (i % 10 == 0) {
             // 線
-            GppObjectLineFigure Line6 = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
-            Line6.AddLine(x, 0F, x, DiaHeight);
-            Line6.Pen = fp2;
-            time.Add(Line6);
+            GppObjectLineFigure minuteLine = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
+            minuteLine.Pen = fp2;
+            time.Add(minuteLine);
           } else if (i % 5 == 0) {
             // 線のみ
-            GppObjectLineFigure Line6 = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
-            Line6.AddLine(x, 0F, x, DiaHeight);
-            Line6.Pen = fp3;
-            time.Add(Line6);
+            GppObjectLineFigure minuteLine = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
+            minuteLine.Pen = fp3;
+            time.Add(minuteLine);
           } else {
             // 線のみ
-            GppObjectLineFigure Line6 = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
-            Line6.AddLine(x, 0F, x, DiaHeight);
-            Line6.Pen = fp4;
-            time.Add(Line6);
+            GppObjectLineFigure minuteLine = new GppObjectLineFigure(Root, "LM" + i.ToString("00"));
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
+            minuteLine.Pen = fp4;
+            time.Add(minuteLine);
           }
         }
 
         // ダイヤ図の時間帯背景を作成
         for (int index = 0; index <= 終了時刻 - 開始時刻; index++) {
           float x0 = index * 時間単位幅;
-          GppObjectFigure tempObjFig14 = new GppObjectFigure(Root, "DHS" + (index + 開始時刻));
-          dia.Add(tempObjFig14);
-          tempObjFig14.Sx = x0;
-          tempObjFig14.Sy = 0F;
-          GppParts tempPats9 = dia + tempObjFig14;
-          tempPats9.Add(Text);
+          GppObjectFigure dhsFigure = new GppObjectFigure(Root, "DHS" + (index + 開始時刻));
+          dia.Add(dhsFigure);
+          dhsFigure.Sx = x0;
+          dhsFigure.Sy = 0F;
+          GppParts dhsParts = dia + dhsFigure;
+          dhsParts.Add(時間背景図形);
         }
       } else {
-        GppObjectFigure tempObjFig15 = time.Get() as GppObjectFigure;
-        tempObjFig15.ResetBuffer();
+        GppObjectFigure 時間背景図形 = time.Get() as GppObjectFigure;
+        時間背景図形.ResetBuffer();
 
         // 背景の時刻線表示の線端座標のみ再描画
-        GppObjectLineFigure tempObjLine7 = (time + "LH").Get() as GppObjectLineFigure;
-        tempObjLine7.Clear();
-        tempObjLine7.AddLine(0F, 0F, 0F, DiaHeight);
+        GppObjectLineFigure hourLine = (time + "LH").Get() as GppObjectLineFigure;
+        hourLine.Clear();
+        hourLine.AddLine(0F, 0F, 0F, DiaHeight);
 
         for (int i = 1; i < 60; i++) {
           float x = (時間単位幅 / 60F) * i;
 
           if (i % 30 == 0) {
             // 線
-            GppObjectLineFigure tempObjLine8 = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
-            tempObjLine8.Clear();
-            tempObjLine8.AddLine(x, 0F, x, DiaHeight);
+            GppObjectLineFigure minuteLine = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
+            minuteLine.Clear();
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
           } else if (i % 10 == 0) {
             // 線
-            GppObjectLineFigure tempObjLine9 = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
-            tempObjLine9.Clear();
-            tempObjLine9.AddLine(x, 0F, x, DiaHeight);
+            GppObjectLineFigure minuteLine = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
+            minuteLine.Clear();
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
           } else if (i % 5 == 0) {
             // 線のみ
-            GppObjectLineFigure tempObjLine10 = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
-            tempObjLine10.Clear();
-            tempObjLine10.AddLine(x, 0F, x, DiaHeight);
+            GppObjectLineFigure minuteLine = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
+            minuteLine.Clear();
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
           } else {
             // 線のみ
-            GppObjectLineFigure tempObjLine11 = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
-            tempObjLine11.Clear();
-            tempObjLine11.AddLine(x, 0F, x, DiaHeight);
+            GppObjectLineFigure minuteLine = (time + ("LM" + i.ToString("00"))).Get() as GppObjectLineFigure;
+            minuteLine.Clear();
+            minuteLine.AddLine(x, 0F, x, DiaHeight);
           }
         }
 
@@ -1308,10 +1308,10 @@ namespace GppSampleDia {
         dia = new GppParts(ダイヤ図部品 + "Dia", ダイヤ図描画);
         for (int index = 0; index <= 終了時刻 - 開始時刻; index++) {
           float x0 = index * 時間単位幅;
-          GppObjectFigure tempObjFig17 = (dia + ("DHS" + (index + 開始時刻))).Renew() as GppObjectFigure;
-          tempObjFig17.Sx = x0;
-          GppParts tempPats12 = dia + tempObjFig17;
-          tempPats12.ReDisplay();
+          GppObjectFigure dhsFigure = (dia + ("DHS" + (index + 開始時刻))).Renew() as GppObjectFigure;
+          dhsFigure.Sx = x0;
+          GppParts dhsParts = dia + dhsFigure;
+          dhsParts.ReDisplay();
         }
       }
 
@@ -1320,17 +1320,17 @@ namespace GppSampleDia {
       fp5.SetColor("駅線");
       fp5.SetLineStyle("駅線");
       for (int i = 0; i < 駅情報リスト.Count; i++) {
-        駅情報クラス Ressya = 駅情報リスト[i];
-        float DiaStation_Y = Ressya.表示位置 * scaleY;
+        駅情報クラス Eki = 駅情報リスト[i];
+        float DiaStation_Y = Eki.表示位置 * scaleY;
         if (新規作成) {
-          GppObjectLineFigure tempObjLine12 = new GppObjectLineFigure(Root, "DEL" + i.ToString());
-          tempObjLine12.Pen = fp5;
-          tempObjLine12.AddLine(0F, DiaStation_Y, StationWidth, DiaStation_Y);
-          dia.Add(tempObjLine12);
+          GppObjectLineFigure stationLine = new GppObjectLineFigure(Root, "DEL" + i.ToString());
+          stationLine.Pen = fp5;
+          stationLine.AddLine(0F, DiaStation_Y, StationWidth, DiaStation_Y);
+          dia.Add(stationLine);
         } else {
-          GppObjectLineFigure tempObjLine13 = (dia + ("DEL" + i.ToString())).Renew() as GppObjectLineFigure;
-          tempObjLine13.Clear();
-          tempObjLine13.AddLine(0F, DiaStation_Y, StationWidth, DiaStation_Y);
+          GppObjectLineFigure stationLine = (dia + ("DEL" + i.ToString())).Renew() as GppObjectLineFigure;
+          stationLine.Clear();
+          stationLine.AddLine(0F, DiaStation_Y, StationWidth, DiaStation_Y);
         }
       }
     }
@@ -2124,20 +2124,20 @@ namespace GppSampleDia {
       ダイヤ図印刷.SetView(rect, GraphicsUnit.Millimeter);      
       GppParts PDia = ダイヤ図部品 + "Print" + "ダイヤ欄";
       if (PDia != null) {
-        GppObjectFigure tempObjFig4 = PDia.Renew() as GppObjectFigure;
-        tempObjFig4.Width = rect.Width - tempObjFig4.Sx - 5F;
-        tempObjFig4.Height = rect.Height - tempObjFig4.Sy - 5F;
-        tempObjFig4.Clipping = true;
+        GppObjectFigure PrintDia = PDia.Renew() as GppObjectFigure;
+        PrintDia.Width = rect.Width - PrintDia.Sx - 5F;
+        PrintDia.Height = rect.Height - PrintDia.Sy - 5F;
+        PrintDia.Clipping = true;
 
         GppParts PTime = ダイヤ図部品 + "Print" + "時刻欄";
-        GppObjectFigure tempObjFig5 = PTime.Renew() as GppObjectFigure;
-        tempObjFig5.Width = tempObjFig4.Width;
-        tempObjFig5.Clipping = true;
+        GppObjectFigure PrintTime = PTime.Renew() as GppObjectFigure;
+        PrintTime.Width = PrintDia.Width;
+        PrintTime.Clipping = true;
 
         GppParts PStation = ダイヤ図部品 + "Print" + "駅名欄";
-        GppObjectFigure tempObjFig6 = PStation.Renew() as GppObjectFigure;
-        tempObjFig6.Height = tempObjFig4.Height;
-        tempObjFig6.Clipping = true;
+        GppObjectFigure PrintStation = PStation.Renew() as GppObjectFigure;
+        PrintStation.Height = PrintDia.Height;
+        PrintStation.Clipping = true;
       }
 
       ChangeMark(1);
