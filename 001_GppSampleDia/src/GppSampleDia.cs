@@ -1402,10 +1402,10 @@ namespace GppSampleDia {
       GppParts wparts2 = parts + "横バー背景";
       if (wparts2 == null) {
         // 部品作り
-        GppObjectFigure Text = new GppObjectFigure(Root, "横バー背景");
-        Text.Sx = 1 * pixToMM;
-        Text.ScaleX = LocationScaleX;
-        parts.Add(Text);
+        GppObjectFigure 横バー背景図形 = new GppObjectFigure(Root, "横バー背景");
+        横バー背景図形.Sx = 1 * pixToMM;
+        横バー背景図形.ScaleX = LocationScaleX;
+        parts.Add(横バー背景図形);
 
         wparts2 = parts + "横バー背景";
         for (int index = 0; index <= 終了時刻 - 開始時刻; index++) { 
@@ -1456,8 +1456,8 @@ namespace GppSampleDia {
 
         // スライダ背景部分の再作成
         parts = new GppParts(ダイヤ図部品 + "SideBar.横バー背景", 横バー描画);
-        GppObjectFigure Text3 = parts.Renew() as GppObjectFigure;
-        Text3.ScaleX = LocationScaleX;
+        GppObjectFigure 横バー背景図形 = parts.Renew() as GppObjectFigure;
+        横バー背景図形.ScaleX = LocationScaleX;
       }
 
       横バー欄表示更新処理();
@@ -1498,17 +1498,17 @@ namespace GppSampleDia {
 
         GppPen fp = new GppPen(ダイヤ図部品.Root);
         fp.LineWidth = 1F;
-        GppObjectLineFigure left_line = new GppObjectLineFigure(Root, "U");
-        left_line.Display = false;
-        left_line.AddLine(x0, y0, x1, y0);
-        left_line.Pen = fp;
-        parts.Add(left_line);
+        GppObjectLineFigure top_line = new GppObjectLineFigure(Root, "U");
+        top_line.Display = false;
+        top_line.AddLine(x0, y0, x1, y0);
+        top_line.Pen = fp;
+        parts.Add(top_line);
 
-        GppObjectLineFigure right_line = new GppObjectLineFigure(Root, "D");
-        right_line.Display = false;
-        right_line.AddLine(x0, y1, x1, y1);
-        right_line.Pen = fp;
-        parts.Add(right_line);
+        GppObjectLineFigure bottom_line = new GppObjectLineFigure(Root, "D");
+        bottom_line.Display = false;
+        bottom_line.AddLine(x0, y1, x1, y1);
+        bottom_line.Pen = fp;
+        parts.Add(bottom_line);
       } else {
         // 拡大中はマウス位置を使用する
         if (VertMagnifyDrag == -1) {
@@ -1520,27 +1520,27 @@ namespace GppSampleDia {
         // 座標を修正する
         GppObjectImageFigure Image = wparts.Renew() as GppObjectImageFigure;
         Image.Rect = new RectangleF(x0, y0, x1 - x0, y1 - y0);
-        GppObjectLineFigure left_line = (parts + "U").Renew() as GppObjectLineFigure;
-        left_line.Clear();
-        left_line.AddLine(x0, y0, x1, y0);
-        GppObjectLineFigure right_line = (parts + "D").Renew() as GppObjectLineFigure;
-        right_line.Clear();
-        right_line.AddLine(x0, y1, x1, y1);
+        GppObjectLineFigure top_line = (parts + "U").Renew() as GppObjectLineFigure;
+        top_line.Clear();
+        top_line.AddLine(x0, y0, x1, y0);
+        GppObjectLineFigure bottom_line = (parts + "D").Renew() as GppObjectLineFigure;
+        bottom_line.Clear();
+        bottom_line.AddLine(x0, y1, x1, y1);
       }
 
       // 縦スクロールバーの刻み準備
       GppParts wparts2 = parts + "縦バー背景";
       if (wparts2 == null) {
         // 部品作り
-        GppObjectFigure Text = new GppObjectFigure(Root, "縦バー背景");
-        Text.Sy = 1 * pixToMM;
-        Text.ScaleY = LocationScaleY;
-        parts.Add(Text);
+        GppObjectFigure 縦バー背景図形 = new GppObjectFigure(Root, "縦バー背景");
+        縦バー背景図形.Sy = 1 * pixToMM;
+        縦バー背景図形.ScaleY = LocationScaleY;
+        parts.Add(縦バー背景図形);
 
         wparts2 = parts + "縦バー背景";
         for (int index = 0; index < 駅情報リスト.Count; index++) { 
-          駅情報クラス Ressya = 駅情報リスト[index];
-          float DiaStation_Y = Ressya.表示位置 * scaleY;
+          駅情報クラス Eki = 駅情報リスト[index];
+          float DiaStation_Y = Eki.表示位置 * scaleY;
 
           GppPen fp = new GppPen(ダイヤ図部品.Root); 
           fp.SetFont("縦バー駅名文字");
@@ -1556,15 +1556,15 @@ namespace GppSampleDia {
           
           GppObjectTextFigure TextFigure = new GppObjectTextFigure(Root);
           TextFigure.Location = new PointF(0F,0F);
-          TextFigure.String = Ressya.カナ名称;
+          TextFigure.String = Eki.カナ名称;
           TextFigure.Pen = fp;
           Parts2.Add(TextFigure);
         }
       } else { 
         // リサイズ時はＹ方向のスケールのみ変更
         parts = new GppParts(ダイヤ図部品 + "VertBar.縦バー背景", 縦バー描画);
-        GppObjectFigure Text3 = parts.Renew() as GppObjectFigure;
-        Text3.ScaleY = LocationScaleY;
+        GppObjectFigure 縦バー背景図形 = parts.Renew() as GppObjectFigure;
+        縦バー背景図形.ScaleY = LocationScaleY;
       }
 
       縦バー欄表示更新処理();
@@ -2950,10 +2950,10 @@ namespace GppSampleDia {
         縦バー部品作成処理();
       // スクローバーのサイズ変更中（変更箇所は縦スクロールバー描画枠線図形）
       } else if (VertMagnifyDrag != 0) {
-        float left = ((float)-駅名欄.Location.Y / (float)ダイヤ表示高さ);
-        float right = ((float) (-駅名欄.Location.Y + 駅名欄.Parent.Height) / (float)ダイヤ表示高さ);
-        float y0 = (縦スクロールバー.Height - 4) * left;
-        float y1 = (縦スクロールバー.Height - 4) * right;
+        float top = ((float)-駅名欄.Location.Y / (float)ダイヤ表示高さ);
+        float bottom = ((float) (-駅名欄.Location.Y + 駅名欄.Parent.Height) / (float)ダイヤ表示高さ);
+        float y0 = (縦スクロールバー.Height - 4) * top;
+        float y1 = (縦スクロールバー.Height - 4) * bottom;
 
         float pos = e.Y;
         if ((pos < 1) || (pos > (縦スクロールバー.Height - 2))) {
@@ -2979,10 +2979,10 @@ namespace GppSampleDia {
       }
       // 拡大縮小倍率を計算
       if (VertMagnifyDrag != 0) {
-        float left = ((float)-駅名欄.Location.Y / (float)ダイヤ表示高さ);
-        float right = ((float) (-駅名欄.Location.Y + 駅名欄.Parent.Height) / (float)ダイヤ表示高さ);
-        float y0 = (縦スクロールバー.Height - 4) * left;
-        float y1 = (縦スクロールバー.Height - 4) * right;
+        float top = ((float)-駅名欄.Location.Y / (float)ダイヤ表示高さ);
+        float bottom = ((float) (-駅名欄.Location.Y + 駅名欄.Parent.Height) / (float)ダイヤ表示高さ);
+        float y0 = (縦スクロールバー.Height - 4) * top;
+        float y1 = (縦スクロールバー.Height - 4) * bottom;
         if (VertMagnifyDrag == -1) {
           y0 = VertMousePos;
         } else {
