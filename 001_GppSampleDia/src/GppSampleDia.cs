@@ -1859,12 +1859,12 @@ namespace GppSampleDia {
         // 列車線用オブジェクトへ登録
         DrawSujiObj.AddLine(x0, y0, x1, y1);
 
-        GppObjectLineFigure Suji3 = new GppObjectLineFigure(Root, "SEL-SUJI");
-        Suji3.Transparent = true;
-        Suji3.Pen = fp1;
-        Suji3.Attribute = st;
-        Suji3.AddLine(x0, y0, x1, y1);
-        Parts.Add(Suji3);
+        GppObjectLineFigure SujiObj = new GppObjectLineFigure(Root, "SEL-SUJI");
+        SujiObj.Transparent = true;
+        SujiObj.Pen = fp1;
+        SujiObj.Attribute = st;
+        SujiObj.AddLine(x0, y0, x1, y1);
+        Parts.Add(SujiObj);
 
         lpx = x1;
         lpy = y1;
@@ -2025,7 +2025,7 @@ namespace GppSampleDia {
         GppParts Time = new GppParts(ダイヤ図部品 + "Time");    // 時刻欄
         GppParts Station = new GppParts(ダイヤ図部品 + "StName");
         GppParts Dia = new GppParts(ダイヤ図部品 + "Dia");
-        GppObjectFigure PrintTimeObj = null;
+        GppObjectFigure PrintObj = null;
 
         // 前回の印刷用部品が残っている場合は削除する
         GppParts PrintObjParts = ダイヤ図部品 + "Print";
@@ -2041,9 +2041,9 @@ namespace GppSampleDia {
           GppObjectFigure diaFig = Dia.Get() as GppObjectFigure;
 
           // 印刷用部品を作る
-          PrintTimeObj = new GppObjectFigure(Root, "Print");
-          ダイヤ図部品.Add(PrintTimeObj);
-          PrintObjParts = new GppParts(ダイヤ図部品 + PrintTimeObj, ダイヤ図印刷);
+          PrintObj = new GppObjectFigure(Root, "Print");
+          ダイヤ図部品.Add(PrintObj);
+          PrintObjParts = new GppParts(ダイヤ図部品 + PrintObj, ダイヤ図印刷);
 
           // 各欄の表示位置からの相対座標を求める
           int int_x = -時刻欄.Location.X;
@@ -3343,172 +3343,172 @@ namespace GppSampleDia {
       float Height = 0.0F;
       駅情報リスト =  new List<駅情報クラス>();
       for (int EkiCounter = 0; EkiCounter < 27; EkiCounter++) {
-        駅情報クラス 新規駅情報リスト = new 駅情報クラス();
+        駅情報クラス 新規駅情報 = new 駅情報クラス();
         switch (EkiCounter) {
           case 0:
-            新規駅情報リスト.名称 = "鳥栖";
-            新規駅情報リスト.カナ名称 = "トス";
+            新規駅情報.名称 = "鳥栖";
+            新規駅情報.カナ名称 = "トス";
             Height += 5.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 1:
-            新規駅情報リスト.名称 = "肥前麓";
-            新規駅情報リスト.カナ名称 = "フモ";
+            新規駅情報.名称 = "肥前麓";
+            新規駅情報.カナ名称 = "フモ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 2:
-            新規駅情報リスト.名称 = "中原";
-            新規駅情報リスト.カナ名称 = "ナバ";
+            新規駅情報.名称 = "中原";
+            新規駅情報.カナ名称 = "ナバ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 3:
-            新規駅情報リスト.名称 = "吉野ヶ里公園";
-            新規駅情報リスト.カナ名称 = "ヨノ";
+            新規駅情報.名称 = "吉野ヶ里公園";
+            新規駅情報.カナ名称 = "ヨノ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 4:
-            新規駅情報リスト.名称 = "神崎";
-            新規駅情報リスト.カナ名称 = "カザ";
+            新規駅情報.名称 = "神崎";
+            新規駅情報.カナ名称 = "カザ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 5:
-            新規駅情報リスト.名称 = "伊賀屋";
-            新規駅情報リスト.カナ名称 = "イガ";
+            新規駅情報.名称 = "伊賀屋";
+            新規駅情報.カナ名称 = "イガ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 6:
-            新規駅情報リスト.名称 = "佐賀";
-            新規駅情報リスト.カナ名称 = "サガ";
+            新規駅情報.名称 = "佐賀";
+            新規駅情報.カナ名称 = "サガ";
             Height += 5.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 7:
-            新規駅情報リスト.名称 = "鍋島";
-            新規駅情報リスト.カナ名称 = "ナベ";
+            新規駅情報.名称 = "鍋島";
+            新規駅情報.カナ名称 = "ナベ";
             Height += 5.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 8:
-            新規駅情報リスト.名称 = "バルーンさが";
-            新規駅情報リスト.カナ名称 = "バル";
+            新規駅情報.名称 = "バルーンさが";
+            新規駅情報.カナ名称 = "バル";
             Height += 5.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 9:
-            新規駅情報リスト.名称 = "久保田";
-            新規駅情報リスト.カナ名称 = "クボ";
+            新規駅情報.名称 = "久保田";
+            新規駅情報.カナ名称 = "クボ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 10:
-            新規駅情報リスト.名称 = "牛津";
-            新規駅情報リスト.カナ名称 = "ウシ";
+            新規駅情報.名称 = "牛津";
+            新規駅情報.カナ名称 = "ウシ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 11:
-            新規駅情報リスト.名称 = "肥前山口";
-            新規駅情報リスト.カナ名称 = "ヒヤ";
+            新規駅情報.名称 = "肥前山口";
+            新規駅情報.カナ名称 = "ヒヤ";
             Height += 15.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 12:
-            新規駅情報リスト.名称 = "肥前白石";
-            新規駅情報リスト.カナ名称 = "シロ";
+            新規駅情報.名称 = "肥前白石";
+            新規駅情報.カナ名称 = "シロ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 13:
-            新規駅情報リスト.名称 = "肥前竜王";
-            新規駅情報リスト.カナ名称 = "ヒリ";
+            新規駅情報.名称 = "肥前竜王";
+            新規駅情報.カナ名称 = "ヒリ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 14:
-            新規駅情報リスト.名称 = "肥前鹿島";
-            新規駅情報リスト.カナ名称 = "カシ";
+            新規駅情報.名称 = "肥前鹿島";
+            新規駅情報.カナ名称 = "カシ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 15:
-            新規駅情報リスト.名称 = "肥前浜";
-            新規駅情報リスト.カナ名称 = "ハマ";
+            新規駅情報.名称 = "肥前浜";
+            新規駅情報.カナ名称 = "ハマ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 16:
-            新規駅情報リスト.名称 = "肥前七浦";
-            新規駅情報リスト.カナ名称 = "ナナ";
+            新規駅情報.名称 = "肥前七浦";
+            新規駅情報.カナ名称 = "ナナ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 17:
-            新規駅情報リスト.名称 = "肥前飯田";
-            新規駅情報リスト.カナ名称 = "イダ";
+            新規駅情報.名称 = "肥前飯田";
+            新規駅情報.カナ名称 = "イダ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 18:
-            新規駅情報リスト.名称 = "太良";
-            新規駅情報リスト.カナ名称 = "タラ";
+            新規駅情報.名称 = "太良";
+            新規駅情報.カナ名称 = "タラ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 19:
-            新規駅情報リスト.名称 = "肥前大浦";
-            新規駅情報リスト.カナ名称 = "オウ";
+            新規駅情報.名称 = "肥前大浦";
+            新規駅情報.カナ名称 = "オウ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 20:
-            新規駅情報リスト.名称 = "子長井";
-            新規駅情報リスト.カナ名称 = "コナ";
+            新規駅情報.名称 = "子長井";
+            新規駅情報.カナ名称 = "コナ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 21:
-            新規駅情報リスト.名称 = "長里";
-            新規駅情報リスト.カナ名称 = "ナサ";
+            新規駅情報.名称 = "長里";
+            新規駅情報.カナ名称 = "ナサ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 22:
-            新規駅情報リスト.名称 = "湯江";
-            新規駅情報リスト.カナ名称 = "ユエ";
+            新規駅情報.名称 = "湯江";
+            新規駅情報.カナ名称 = "ユエ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 23:
-            新規駅情報リスト.名称 = "小江";
-            新規駅情報リスト.カナ名称 = "コエ";
+            新規駅情報.名称 = "小江";
+            新規駅情報.カナ名称 = "コエ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 24:
-            新規駅情報リスト.名称 = "肥前長田";
-            新規駅情報リスト.カナ名称 = "ナタ";
+            新規駅情報.名称 = "肥前長田";
+            新規駅情報.カナ名称 = "ナタ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 25:
-            新規駅情報リスト.名称 = "東諫早";
-            新規駅情報リスト.カナ名称 = "ヒイ";
+            新規駅情報.名称 = "東諫早";
+            新規駅情報.カナ名称 = "ヒイ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
           case 26:
-            新規駅情報リスト.名称 = "諫早";
-            新規駅情報リスト.カナ名称 = "イサ";
+            新規駅情報.名称 = "諫早";
+            新規駅情報.カナ名称 = "イサ";
             Height += 10.0F;
-            新規駅情報リスト.表示位置 = Height;
+            新規駅情報.表示位置 = Height;
             break;
         }
-        駅情報リスト.Add(新規駅情報リスト);
+        駅情報リスト.Add(新規駅情報);
       }
       return 駅情報リスト;
     }
@@ -3527,7 +3527,7 @@ namespace GppSampleDia {
       // サンプルスジを1・2列車同時に走らせても見やすく作る
       int bstime = 1800;
       int stime = bstime;
-      for (int col = 0; col < 600; col++) {
+      for (int trainIndex = 0; trainIndex < 600; trainIndex++) {
         int sindex = 0; 
         int eindex = 0;
         if (ud == 1) { 
@@ -3542,9 +3542,9 @@ namespace GppSampleDia {
           if (eindex >= 駅情報リスト.Count) {
             eindex = 駅情報リスト.Count - 1;
           }
-          Color col1 = rnd.Next(3) < 2 ? Color.DarkBlue : Color.Red;
-          float lwidth1 = 0.2F + rnd.Next(4) * 0.2F;
-          string name = (col * 2 + 1).ToString() + "M";
+          Color lcolor = rnd.Next(3) < 2 ? Color.DarkBlue : Color.Red;
+          float lwidth = 0.2F + rnd.Next(4) * 0.2F;
+          string name = (trainIndex * 2 + 1).ToString() + "M";
 
           // 駅間の時刻
           int time = stime;
@@ -3560,8 +3560,8 @@ namespace GppSampleDia {
             st.stime = time;
             st.etime = time + 3600 / 駅情報リスト.Count + 60 * rnd.Next(5);
 
-            st.lwidth = lwidth1;
-            st.lcolor = col1;
+            st.lwidth = lwidth;
+            st.lcolor = lcolor;
             st.name = (rnd.Next(10) == 0 ? name : null);
 
             suji.st.Add(st);
@@ -3586,9 +3586,9 @@ namespace GppSampleDia {
             sindex = 0;
           }
 
-          Color col1 = rnd.Next(3) < 2 ? Color.DarkBlue : Color.Red;
-          float lwidth1 = 0.2F + rnd.Next(4) * 0.2F;
-          string name = (col * 2 + 2).ToString() + "M";
+          Color lcolor = rnd.Next(3) < 2 ? Color.DarkBlue : Color.Red;
+          float lwidth = 0.2F + rnd.Next(4) * 0.2F;
+          string name = (trainIndex * 2 + 2).ToString() + "M";
 
           // 駅間の時刻
           int time = stime;
@@ -3604,8 +3604,8 @@ namespace GppSampleDia {
             st.stime = time;
             st.etime = time + 3600 / 駅情報リスト.Count + 60 * rnd.Next(5);
 
-            st.lwidth = lwidth1;
-            st.lcolor = col1;
+            st.lwidth = lwidth;
+            st.lcolor = lcolor;
             st.name = (rnd.Next(10) == 0 ? name : null);
             suji.st.Add(st);
             time = st.etime;
