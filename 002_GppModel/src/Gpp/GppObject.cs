@@ -214,7 +214,7 @@ namespace Gpp
             }
         }
 
-        internal bool udatePen
+        internal bool updatePen
         {
             get
             {

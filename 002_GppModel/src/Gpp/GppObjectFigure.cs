@@ -698,7 +698,7 @@ namespace Gpp
 				 || (_countOfUseSubordinateLineStyle > 0 && gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth))
 					updateBounds = true;
 				// ペンを更新する
-				udatePen = true;
+				updatePen = true;
 			}
 		}
 

@@ -277,7 +277,7 @@ namespace Gpp
         {
             if(_penID != gpen.PenID) {
                 _penID = gpen.PenID;
-                udatePen = true;
+                updatePen = true;
             }
         }
 

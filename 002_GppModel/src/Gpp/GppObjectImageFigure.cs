@@ -368,7 +368,7 @@ namespace  Gpp {
 		internal  override  void  SetPen( GppPen gpen ) {		// 図形の描線パラメータ設定
 			if ( _penID != gpen.PenID) {
 				_penID = gpen.PenID ;
-				udatePen = true ;
+				updatePen = true ;
 			}
 		}
 

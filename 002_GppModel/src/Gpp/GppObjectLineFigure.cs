@@ -1723,7 +1723,7 @@ namespace Gpp
                 if(gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth) {
                     updateBounds = true;
                 }
-                udatePen = true;
+                updatePen = true;
             }
         }
 

@@ -478,7 +478,7 @@ internal override void SetPen(GppPen gpen) {
 	if(_penID!=gpen.PenID) {
 		_penID=gpen.PenID;
 		if(gpen.fontID!=0 && gpen.fontID!=_objectFontID || _outline && gpen.lineStyleID!=0 && gpen.LineWidth!=_objectLineWidth) updateBounds=true;
-		udatePen=true;
+		updatePen=true;
 	}
 }
 

@@ -200,7 +200,7 @@ namespace Gpp
 			if (_penID != gpen.PenID)
 			{
 				_penID = gpen.PenID;
-				udatePen = true;
+				updatePen = true;
 			}
 		}
 		internal override GppPen GetObjectPen(GppPen ParentPen)
