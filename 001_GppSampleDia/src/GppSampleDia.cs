@@ -653,6 +653,7 @@ namespace GppSampleDia {
       // 単位変換倍率
       mmToPix = g.DpiX / 25.4F; 
       pixToMM = 25.4F / g.DpiX;
+      g.Dispose();
       int w = (int)(ダイヤスケール幅(3.0F) * mmToPix + 0.5F);
       int h = (int)(ダイヤスケール高さ(3.0F) * mmToPix + 0.5F);
       ダイヤ表示幅 = (int)(ダイヤ図欄幅 * mmToPix + 0.5F);

@@ -77,4 +77,27 @@ public class PartsListTests
 		Assert.Equal(2, clone.Count);
 		Assert.Same(clone, clone[1].ParentLayout);
 	}
+
+	[Fact]
+	public void LayoutPathNamesUnnamedParentByItsIndex_RectAndBoundsApart_EmptyBoundsStayEmpty()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		parts.InputXml("<parts><figure name=\"Top\"><figure/><figure>" +
+			"<line-figure name=\"line\" line-style-value=\"Solid,2\"><line point=\"0,20,80,20\"/></line-figure>" +
+			"<fill-figure name=\"flat\"><polygon point=\"10,10,20,10,30,10\"/></fill-figure></figure></figure></parts>");
+		GppParts line = parts + "Top" + 1 + "line";
+		Assert.Equal("ROOT.Top.[1].line", line.ToString());          // 名前の無い親は親自身の位置で
+		Assert.False(new GppNameToLayoutDictionary().Remove(""));
+
+		GppView view = new GppView(parts + "Top");
+		view.SetBitmapDevice(new Bitmap(100, 50), GraphicsUnit.Pixel);
+		view.SetView(new RectangleF(0, 0, 100, 50));
+		GppBounds rect = line.currentLayout.GetRect(view);
+		Assert.Equal(rect.Width + 2, line.currentLayout.GetBounds(view).Width, 3);   // 境界は領域の外側 1 ずつ
+		Assert.True((parts + "Top" + 1 + "flat").currentLayout.GetBounds(view).IsEmpty);
+
+		Assert.Throws<System.InvalidProgramException>(() => new GppView(null));
+		Assert.Throws<System.InvalidProgramException>(() => new GppView(line));
+		Assert.Contains("親型ではありません", parts.Root.ErrorMessage);
+	}
 }

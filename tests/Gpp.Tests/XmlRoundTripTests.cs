@@ -76,7 +76,7 @@ public class XmlRoundTripTests
 			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/><curve point=\"0,20,4,20,4,24,0,24\"/><close/></line-figure>" +
 			"<line-figure name=\"H\" transparent=\"true\"><line point=\"0,0,1,1\"/></line-figure>" +
 			"<fill-figure name=\"F\" brush-color-value=\"200:100:0\"><rectangle rect=\"0,14,4,4\"/><ellipse rect=\"6,14,8,4\"/></fill-figure>" +
-			"<text name=\"T\" location=\"20,10\" string=\"Ab\" font-value=\"IPAGothic,4,Bold|Italic,Millimeter\"/>" +
+			"<text name=\"T\" location=\"20.5,10\" string=\"Ab\" font-value=\"IPAGothic,4,Bold|Italic,Millimeter\"/>" +
 			"<image name=\"I\" rect=\"20,16.5,4,4\" bitmap=\"" + image + "\"/></figure>" +
 			"<figure clone=\"Top\" name=\"Top2\"/></parts>"));
 		(parts + "Top2.I").Renew();                                                         // 複写された画像
@@ -132,5 +132,20 @@ public class XmlRoundTripTests
 		view.SetDevice(box.CreateGraphics(), GraphicsUnit.Millimeter);
 		view.SetView(box);
 		view.Draw(null);
+	}
+
+	[Fact]
+	public void ElementLocationIsAddedOnce_LayerOutOfRangeIsReported()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		Assert.True(parts.InputXml("<parts><line-figure name=\"L\"><line location=\"10,0\" point=\"0,0,5,0\"/>" +
+			"<line location=\"10,0\" point=\",5,,8\"/></line-figure></parts>"));                // 省いた x はペン位置のまま
+		Assert.Equal(new PointF(15, 8), ((GppObjectLineFigure)(parts + "L").Get()).LinePath.GetLastPoint());
+
+		foreach (string xml in new string[] { "<parts><root layer=\"300\"/></parts>", "<parts><figure layer=\"300\"/></parts>" }) {
+			parts = new GppParts(new GppRoot("ROOT"));
+			Assert.False(parts.InputXml(xml));
+			Assert.Contains("属性定義異常 layer=300", parts.Root.ErrorMessage);
+		}
 	}
 }

@@ -144,7 +144,7 @@ namespace Gpp{
 
 		public override void Draw(GppView view, List<GppDrawItem> items, int id)
 		{
-			BeforeClip = view.g.Clip.Clone();
+			BeforeClip = view.g.Clip;
 			view.g.Clip = ClipRegion;
 		}
 	}
@@ -170,12 +170,13 @@ namespace Gpp{
 
 		public override void Draw(GppView view, List<GppDrawItem> items, int id)
 		{
-			Matrix save = view.g.Transform.Clone();
+			Matrix save = view.g.Transform;
 
 			view.g.TranslateTransform(offsetX,offsetY);
 			view.g.FillPath(brush , gpath);
 
 			view.g.Transform = save;
+			save.Dispose();
 			brush.Dispose();
 		}
 	}
@@ -189,12 +190,13 @@ namespace Gpp{
 
 		public override void Draw(GppView view, List<GppDrawItem> items, int id)
 		{
-			Matrix save = view.g.Transform.Clone();
+			Matrix save = view.g.Transform;
 
 			view.g.TranslateTransform(offsetX,offsetY);
 			view.g.DrawPath(pen , gpath);
 
 			view.g.Transform = save;
+			save.Dispose();
 			pen.Dispose();
 		}
 	}
@@ -207,7 +209,7 @@ namespace Gpp{
 
 		public override void Draw(GppView view, List<GppDrawItem> items, int id)
 		{
-			Matrix save = view.g.Transform.Clone();
+			Matrix save = view.g.Transform;
 
 			GraphicsPath widenPath = gpath.Clone() as GraphicsPath;
 			Pen penBrushPattern = new Pen(brush , width * 2.0f);
@@ -215,6 +217,8 @@ namespace Gpp{
 			widenPath.Widen(penBrushPattern);
 			view.g.FillPath(brush , widenPath);
 			widenPath.Dispose();
+			penBrushPattern.Dispose();
+			save.Dispose();
 
 			brush.Dispose();
 		}
@@ -228,7 +232,7 @@ namespace Gpp{
 
 		public override void Draw(GppView view, List<GppDrawItem> items, int id)
 		{
-			Matrix save = view.g.Transform.Clone();
+			Matrix save = view.g.Transform;
 
 			GraphicsPath widenPath = gpath.Clone() as GraphicsPath;
 			pen.DashStyle = DashStyle.Solid;
@@ -236,11 +240,14 @@ namespace Gpp{
 			pen.LineJoin = LineJoin.Round;
 			widenPath.Widen(pen);
 
-			pen.Brush = new SolidBrush(pen.Color);
-			view.g.FillPath(pen.Brush , widenPath);
+			Brush brush = new SolidBrush(pen.Color);
+			pen.Brush = brush;
+			view.g.FillPath(brush , widenPath);
 			widenPath.Dispose();
+			save.Dispose();
 
 			pen.Dispose();
+			brush.Dispose();
 		}
 	}
 
@@ -293,6 +300,7 @@ namespace Gpp{
 			}
 
 			view.g.Transform = save;
+			save.Dispose();
 			trans.Dispose();
 			image = null;
 		}
@@ -307,12 +315,13 @@ namespace Gpp{
 
 		public override void Draw(GppView view , List<GppDrawItem> items, int id)
 		{
-			Matrix save = view.g.Transform.Clone();
+			Matrix save = view.g.Transform;
 
 			view.g.TranslateTransform(sx,sy);
 			view.g.DrawImage(image , rect);
 
 			view.g.Transform = save;
+			save.Dispose();
 			image = null;
 		}
 	}

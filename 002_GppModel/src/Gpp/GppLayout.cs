@@ -70,18 +70,20 @@ namespace Gpp
 			}
 			else
 			{	GppParentLayout	parentlayout	= _parent;
+				GppLayout		layout			= this;
 				GppObject		obj				= _object;
 				while(obj != null)
 				{	string t = "[]";
 					if(obj.Name != string.Empty)
 					{	t = obj.Name;		}
 					else
-					{	if(_parent != null)	t = "[" + _index.ToString() + "]";
+					{	if(_parent != null)	t = "[" + layout._index.ToString() + "]";
 						else				t = "?";
 					}
 					if(s == string.Empty)		s = t + s;
 					else						s = t + "." + s;
 					if(parentlayout == null)	break;
+					layout			= parentlayout;
 					obj				= parentlayout.Object;
 					parentlayout	= parentlayout.ParentLayout;
 				}
@@ -255,7 +257,7 @@ namespace Gpp
 		//
 		//		領域(境界線は含まない)
 		public GppBounds GetRect(GppView view)
-		{	GppLayoutView layoutView = LayoutView(view);
+		{	GppLayoutView layoutView = new GppLayoutView();		//	境界(GetBounds)の保持値とは別に求める
 			if(layoutView.Bounds == null)
 			{	GppPen gpen 	  = _parent != null ? _parent.GetGpen(view) : view.topPen;
 				GppBounds bounds = _object.GetObjectBounds(this,gpen);
@@ -277,7 +279,7 @@ namespace Gpp
 			if(layoutView.Bounds == null)
 			{	GppPen gpen 	  = _parent != null ? _parent.GetGpen(view) : view.topPen;
 				GppBounds bounds = _object.GetObjectBounds(this,gpen);
-				if(bounds != null)
+				if(bounds != null && !bounds.IsEmpty)
 				{	Matrix trans	  = _parent != null ? _parent.GetTrans(view) : 
 											  GetViewTrans(view,view.topTrans.Clone());
 					layoutView.Bounds = new GppBounds(bounds * trans);

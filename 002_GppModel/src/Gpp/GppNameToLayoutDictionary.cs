@@ -86,7 +86,7 @@ namespace Gpp
 			{
 				return _dictionary.Remove(name);
 			}
-			return true;
+			return false;
 		}
 
 		public void Clear()

@@ -490,7 +490,7 @@ namespace Gpp
 						}
 					}
 				}
-				catch (FormatException) {
+				catch (Exception e) when (e is FormatException || e is OverflowException) {
 					figureParts.Abort(figureParts.path + ": 属性定義異常 " + aname + "=" + avalue);
 				}
 				xml.MoveToElement();

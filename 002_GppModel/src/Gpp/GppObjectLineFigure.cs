@@ -735,8 +735,8 @@ namespace Gpp
                 PointF[] p0 = points.ToArray();
                 gpath.AddLines(p0);
                 int i = p0.Length - 1;
-                px = p0[i].X;
-                py = p0[i].Y;
+                px = p0[i].X - location.X;
+                py = p0[i].Y - location.Y;
             }
         }
 
@@ -833,8 +833,8 @@ namespace Gpp
                 PointF[] p0 = points.ToArray();
                 gpath.AddBeziers(p0);
                 int i = p0.Length - 1;
-                px = p0[i].X;
-                py = p0[i].Y;
+                px = p0[i].X - location.X;
+                py = p0[i].Y - location.Y;
             }
         }
 
@@ -942,8 +942,8 @@ namespace Gpp
                     gpath.AddRectangle(rct);
                 }
                 int d = rects.Count - 1;
-                px = rects[d].X;
-                py = rects[d].Y;
+                px = rects[d].X - location.X;
+                py = rects[d].Y - location.Y;
             }
         }
 
@@ -1040,8 +1040,8 @@ namespace Gpp
                 PointF[] p0 = points.ToArray();
                 gpath.AddPolygon(p0);
                 int i = p0.Length - 1;
-                px = p0[i].X;
-                py = p0[i].Y;
+                px = p0[i].X - location.X;
+                py = p0[i].Y - location.Y;
             }
         }
 
@@ -1149,8 +1149,8 @@ namespace Gpp
                     gpath.AddEllipse(rct);
                 }
                 int d = rects.Count - 1;
-                px = rects[d].X;
-                py = rects[d].Y;
+                px = rects[d].X - location.X;
+                py = rects[d].Y - location.Y;
             }
         }
 
@@ -1267,8 +1267,8 @@ namespace Gpp
                     gpath.AddArc(rct, angle, sweep);
                 }
                 int d = rects.Count - 1;
-                px = rects[d].X;
-                py = rects[d].Y;
+                px = rects[d].X - location.X;
+                py = rects[d].Y - location.Y;
             }
         }
 
@@ -1385,8 +1385,8 @@ namespace Gpp
                     gpath.AddPie(rct.X, rct.Y, rct.Width, rct.Height, angle, sweep);
                 }
                 int d = rects.Count - 1;
-                px = rects[d].X;
-                py = rects[d].Y;
+                px = rects[d].X - location.X;
+                py = rects[d].Y - location.Y;
             }
         }
 

@@ -696,7 +696,7 @@ internal override GppBounds GetObjectBounds(GppLayout Layout,GppPen ParentPen) {
 						}
 						
 						// n文字 グラフィックパスの作成
-						_textPath=new GraphicsPath();
+						_textPath.Reset();
 						Matrix m=new Matrix();
 						float adjust=0;
 						if(_string.Length>=2) {
@@ -719,8 +719,8 @@ internal override GppBounds GetObjectBounds(GppLayout Layout,GppPen ParentPen) {
 									m.Translate(_rect.X-r.X+np.X,_rect.Y);
 									cgpath.Transform(m);
 									_textPath.AddPath(cgpath,false);
-									cgpath.Dispose();
 								}
+								cgpath.Dispose();
 								
 								np.X+=r.Width+adjust;
 							}
@@ -759,7 +759,7 @@ internal override GppBounds GetObjectBounds(GppLayout Layout,GppPen ParentPen) {
 						}
 						
 						// n文字 グラフィックパスの作成
-						_textPath=new GraphicsPath();
+						_textPath.Reset();
 						Matrix m=new Matrix();
 						float adjust=0;
 						if(_string.Length>=2) {
@@ -782,8 +782,8 @@ internal override GppBounds GetObjectBounds(GppLayout Layout,GppPen ParentPen) {
 									m.Translate(_rect.X,_rect.Y-r.Y+np.Y);
 									cgpath.Transform(m);
 									_textPath.AddPath(cgpath,false);
-									cgpath.Dispose();
 								}
+								cgpath.Dispose();
 								
 								np.Y+=r.Height+adjust;
 							}

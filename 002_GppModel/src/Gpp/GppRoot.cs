@@ -141,7 +141,7 @@ namespace Gpp
 						}
 					}
 				}
-				catch (FormatException)
+				catch (Exception e) when (e is FormatException || e is OverflowException)
 				{
 					parts.Abort(parts.path + ": 属性定義異常 " + n + "=" + v);
 				}

@@ -66,11 +66,11 @@ namespace Gpp
 		{
 			if (TopParentPath == null || TopParentPath.currentObject == null)
 			{
-				Abort("GppView: トップオブジェクトまでのパス情報は必須です。");
+				throw new InvalidProgramException("GppView: トップオブジェクトまでのパス情報は必須です。");
 			}
 			else if (!TopParentPath.currentObject.IsParent)
 			{
-				Abort("GppView: トップオブジェクトが親型ではありません。");
+				TopParentPath.Abort("GppView: トップオブジェクトが親型ではありません。");
 			}
 
 			GppRoot root = TopParentPath.Root;
@@ -176,6 +176,13 @@ namespace Gpp
 			if (_gDevice != null)
 			{
 				_gDevice.Dispose();
+			}
+
+			if (_bufferingDraw && _gBitmap != null)
+			{
+				_g.Dispose();
+				_gBitmap.Dispose();
+				_gBitmap = null;
 			}
 
 			_gDevice = g;
@@ -355,7 +362,19 @@ namespace Gpp
 			
 			_gpen.Dispose();
 			_topTrans.Dispose();
-
+			if (_g != null && _g != _gDevice)
+			{
+				_g.Dispose();
+			}
+			if (_gDevice != null)
+			{
+				_gDevice.Dispose();
+			}
+			if (_bufferingDraw && _gBitmap != null)
+			{
+				_gBitmap.Dispose();
+			}
+			_nextDrawRange.Dispose();
 		}
 		public GraphicsPath GetRegion(GppParts parts)
 		{
@@ -408,6 +427,7 @@ namespace Gpp
 			}
 
 			Region Clipping = _GetReDrawRegion(ClipRegion);
+			if (ClipRegion != null) { ClipRegion.Dispose(); }
 
 			if (!Clipping.IsEmpty(_gDevice))
 			{
@@ -421,7 +441,7 @@ namespace Gpp
 				{
 
 					g = _g;
-					gt = device_g.Transform.Clone(); 
+					gt = device_g.Transform; 
 					rg = device_g.Clip;
 
 					cg = null;
@@ -451,15 +471,17 @@ namespace Gpp
 					drawer.Dispose();
 					_clippingRegion = null;
 	
-					if (cg != null) { _g.Clip = cg; }
+					if (cg != null) { _g.Clip = cg; cg.Dispose(); }
 					device_g.Transform = gt;
 					device_g.Clip = rg;
+					gt.Dispose();
+					rg.Dispose();
 					_g = g;
 				}
 
 				else  //バッファリング描画モード
 				{
-					gt = device_g.Transform.Clone();
+					gt = device_g.Transform;
 					rg = device_g.Clip;
 
 					device_g.Transform = _g.Transform;
@@ -467,6 +489,7 @@ namespace Gpp
 					Matrix bt = new Matrix();
 					bt.Translate(-_viewRect.X, -_viewRect.Y);
 					_g.Transform = bt;
+					bt.Dispose();
 
 					_g.Clip = Clipping;
 					_g.SmoothingMode = _smoothingMode;
@@ -493,6 +516,8 @@ namespace Gpp
 					device_g.DrawImage(_gBitmap, _viewRect.X, _viewRect.Y, v, GraphicsUnit.Pixel);
 					device_g.Transform = gt;
 					device_g.Clip = rg;
+					gt.Dispose();
+					rg.Dispose();
 				}
 			}
 			Clipping.Dispose();
