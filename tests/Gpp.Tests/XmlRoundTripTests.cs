@@ -72,7 +72,7 @@ public class XmlRoundTripTests
 			"<switch name=\"mode\" selection=\"a\">" +
 			"<fill-figure name=\"a\" brush-color-value=\"Red\"><ellipse rect=\"0,0,6,4\"/></fill-figure>" +
 			"<fill-figure name=\"b\"><rectangle rect=\"0,0,6,4\"/></fill-figure></switch>" +
-			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/><curve point=\"10,12,12.5,14,14,14,16,12\"/>" +   // 線に続く曲線
+			"<line-figure name=\"L\" color-value=\"10:20:30\"><line point=\"0,8,10,8,10,12\"/><curve point=\"10,12,12.5,14,14,14,16,12\"/><line point=\"16,12,16,16,10,16\"/><close/>" +   // 線に続く曲線と、閉じる線
 			"<polygon point=\"12,0,16,0,16,4,14,6,12,4\"/><ellipse rect=\"18,0,6,4\"/><curve point=\"0,20,4,20,4,24,0,24\"/><close/></line-figure>" +
 			"<line-figure name=\"H\" transparent=\"true\"><line point=\"0,0,1,1\"/></line-figure>" +
 			"<fill-figure name=\"F\" brush-color-value=\"200:100:0\"><rectangle rect=\"0,14,4,4\"/><ellipse rect=\"6,14,8,4\"/></fill-figure>" +

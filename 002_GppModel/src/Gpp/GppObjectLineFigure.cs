@@ -1510,8 +1510,9 @@ namespace Gpp
                             length ++;
                         }
                         isRectangle = false;
+                        bool figureStart = types[j] == (int)PathPointType.Start;    // 矩形・多角形は図形の始めからのときだけ
                         if(closedLength > 0) {
-                            if(closedLength == 4 && segmentType != (int)PathPointType.Bezier) {
+                            if(figureStart && closedLength == 4 && segmentType != (int)PathPointType.Bezier) {
                                 PointF p0, p1, p2, p3;
                                 p0 = points[j];
                                 p1 = points[j + 1];
@@ -1534,7 +1535,7 @@ namespace Gpp
                                 xml.WriteEndElement();
                                 j += closedLength - 1;
                             }
-                            else if(closedLength >= 3 && segmentType != (int)PathPointType.Bezier) {
+                            else if(figureStart && closedLength >= 3 && segmentType != (int)PathPointType.Bezier) {
                                 xml.WriteStartElement("polygon");
                                 string ps = "";
                                 if(closedLength <= 4) {
