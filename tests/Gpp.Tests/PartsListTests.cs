@@ -100,4 +100,25 @@ public class PartsListTests
 		Assert.Throws<System.InvalidProgramException>(() => new GppView(line));
 		Assert.Contains("親型ではありません", parts.Root.ErrorMessage);
 	}
+
+	[Fact]
+	public void BoundsFollowPenChanges_TextAlignmentAndLineShadow()
+	{
+		GppParts parts = new GppParts(new GppRoot("ROOT"));
+		parts.InputXml("<parts><text name=\"T\" rect=\"0,0,60,10\" string=\"Ab\" font-value=\"IPAGothic,4,Regular,Millimeter\"/>" +
+			"<line-figure name=\"L\" line-width=\"1\"><line point=\"0,0,10,0\"/></line-figure></parts>");
+		GppParts text = parts + "T", line = parts + "L";
+		float centred = text.Bounds.xs, end = line.Bounds.xe;
+		GppObject fig = text.Renew();
+		GppPen pen = fig.Pen;
+		pen.SidePosition = GppSidePosition.Left;
+		fig.Pen = pen;
+		Assert.True(text.Bounds.xs < centred);                       // 左寄せに組み直す
+		fig = line.Renew();
+		pen = fig.Pen;
+		pen.ShadowColor = Color.Gray;
+		pen.ShadowOffsetX = pen.ShadowOffsetY = 3;
+		fig.Pen = pen;
+		Assert.Equal(end + 3, line.Bounds.xe, 3);                    // 影の分広がる
+	}
 }

@@ -695,7 +695,8 @@ namespace Gpp
 				_penID = gpen.PenID;
 				// バウンズ更新が必要か
 				if ((_countOfUseSubordinateFont > 0 && gpen.fontID != 0 && gpen.fontID != _objectFontID)
-				 || (_countOfUseSubordinateLineStyle > 0 && gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth))
+				 || (_countOfUseSubordinateLineStyle > 0 && gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth)
+				 || gpen.shadowColorID != 0 || gpen.frameColorID != 0)
 					updateBounds = true;
 				// ペンを更新する
 				updatePen = true;

@@ -277,6 +277,9 @@ namespace Gpp
         {
             if(_penID != gpen.PenID) {
                 _penID = gpen.PenID;
+                if(gpen.shadowColorID != 0 || gpen.frameColorID != 0) {
+                    updateBounds = true;
+                }
                 updatePen = true;
             }
         }

@@ -1721,7 +1721,7 @@ namespace Gpp
         {
             if(_penID != gpen.PenID) {
                 _penID = gpen.PenID;
-                if(gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth) {
+                if(gpen.lineStyleID != 0 && gpen.LineWidth != _objectLineWidth || gpen.shadowColorID != 0 || gpen.frameColorID != 0) {
                     updateBounds = true;
                 }
                 updatePen = true;

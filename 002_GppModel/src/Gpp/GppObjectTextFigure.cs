@@ -103,6 +103,12 @@ int _objectFontID=0;
 
 float _objectLineWidth=0;
 
+// 更新時に penID に対応した描画方向と配置
+
+GppDrawDirection _objectDrawDirection=GppDrawDirection.non;
+GppBasePosition _objectBasePosition=GppBasePosition.non;
+GppSidePosition _objectSidePosition=GppSidePosition.non;
+
 /****************************************************************/
 /* コンストラクタ						*/
 /****************************************************************/
@@ -131,6 +137,9 @@ public GppObjectTextFigure(GppObjectTextFigure Object,string Name):base(Object,N
 	_subordinateBrushStatus=Object._subordinateBrushStatus;
 	_objectFontID=Object._objectFontID;
 	_objectLineWidth=Object._objectLineWidth;
+	_objectDrawDirection=Object._objectDrawDirection;
+	_objectBasePosition=Object._objectBasePosition;
+	_objectSidePosition=Object._objectSidePosition;
 }
 #endregion コンストラクタ
 /****************************************************************/
@@ -477,7 +486,7 @@ internal override int UseSubordinateBrush(int mode,GppParentObject parent) {
 internal override void SetPen(GppPen gpen) {
 	if(_penID!=gpen.PenID) {
 		_penID=gpen.PenID;
-		if(gpen.fontID!=0 && gpen.fontID!=_objectFontID || _outline && gpen.lineStyleID!=0 && gpen.LineWidth!=_objectLineWidth) updateBounds=true;
+		if(gpen.fontID!=0 && gpen.fontID!=_objectFontID || _outline && gpen.lineStyleID!=0 && gpen.LineWidth!=_objectLineWidth || gpen.shadowColorID!=0 || gpen.frameColorID!=0) updateBounds=true;
 		updatePen=true;
 	}
 }
@@ -563,10 +572,14 @@ internal override Matrix GetObjectTrans(Matrix ParentTrans) {
 // オブジェクトの描画範囲を求める
 internal override GppBounds GetObjectBounds(GppLayout Layout,GppPen ParentPen) {
 	GppPen pen=GetObjectPen(ParentPen);
-	if(_bounds==null || (pen.fontID!=0 && pen.fontID!=_objectFontID) || (_outline && pen.lineStyleID!=0 && pen.LineWidth!=_objectLineWidth)) {
+	if(_bounds==null || (pen.fontID!=0 && pen.fontID!=_objectFontID) || (_outline && pen.lineStyleID!=0 && pen.LineWidth!=_objectLineWidth)
+	 || pen.DrawDirection!=_objectDrawDirection || pen.BasePosition!=_objectBasePosition || pen.SidePosition!=_objectSidePosition) {
 		// 更新時に参照するペン属性の退避
 		_objectFontID=pen.fontID;
 		_objectLineWidth=pen.LineWidth;
+		_objectDrawDirection=pen.DrawDirection;
+		_objectBasePosition=pen.BasePosition;
+		_objectSidePosition=pen.SidePosition;
 		
 		// 図形を更新
 		GppBounds bounds=null;
