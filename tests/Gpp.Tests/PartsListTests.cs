@@ -36,6 +36,11 @@ public class PartsListTests
 		Assert.Equal("line", hits[1].Name);
 		Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(60, 40)).Count);
 		Assert.Equal(0, view.GetPartsOnPointer(null, GppSelectedObject.None, new Point(60, 27)).Count);
+
+		GppView hidden = view.New();                                   // 層 3 を隠した別のビュー
+		hidden.LayerDisplayFlag[3] = false;
+		Assert.Equal(2, view.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(30, 20)).Count);
+		Assert.Equal("line", hidden.GetPartsOnPointer(null, GppSelectedObject.PartsAll1ParentOnly, new Point(30, 20))[0].Name);
 	}
 
 	[Fact]
@@ -47,6 +52,7 @@ public class PartsListTests
 		list.Add(top + "label");
 		GppParts label = (top + "label.text") - 1;		// 同じオブジェクトの別の部品
 		Assert.Same(list[1], list.Get(label));
+		Assert.Null(top + "label..text");
 
 		(top + "line").OrderToTop();
 		(top + 0).Remove();

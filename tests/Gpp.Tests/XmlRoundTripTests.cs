@@ -125,6 +125,15 @@ public class XmlRoundTripTests
 		view.Draw(null);
 		Assert.Equal(Color.Yellow.ToArgb(), at(11, 6));
 
+		// Get で動かして再表示すると元の所は消える
+		((GppObjectFigure)(top + 0).Get()).OffsetX = 0;
+		(top + 0).ReDisplay();
+		view.Draw(null);
+		Assert.Equal(Color.Yellow.ToArgb(), at(31, 17));
+		Assert.Equal(Color.Blue.ToArgb(), at(11, 17));
+		view.SetBitmapDevice(new Bitmap(10, 10), GraphicsUnit.Millimeter);              // 描いた絵は呼び出し側のもの
+		Assert.Equal(Color.Blue.ToArgb(), at(11, 17));
+
 		// バッファ無しのデバイスのままピクチャボックスへ
 		PictureBox box = new PictureBox();
 		box.Size = new Size(200, 100);

@@ -531,7 +531,7 @@ namespace Gpp
 				   ((mode & GppSelectedObject.TextFigure ) != 0 && (_object.Type == GppObjectType.TextFigure	)) ||
 				   ((mode & GppSelectedObject.ImageFigure) != 0 && (_object.Type == GppObjectType.ImageFigure	)))
 				{	GraphicsPath region			= GetRegion(view);
-					if(region != null && (region.IsVisible(point) || (_object.Type == GppObjectType.LineFigure && region.IsOutlineVisible(point,GetRegionPen(view)))))	//線はWiden無効(Mono)でも線幅で判定
+					if(region != null && view.LayerDisplayFlag[layerNo] && (region.IsVisible(point) || (_object.Type == GppObjectType.LineFigure && region.IsOutlineVisible(point,GetRegionPen(view)))))	//線はWiden無効(Mono)でも線幅で判定
 					{	GppParts parts			= new GppParts(view,this);
 										parts.entry = list.Count;
 						list.Add(parts);
@@ -590,7 +590,7 @@ namespace Gpp
 		{	get { return( index >= 0 && index < _childs.Count ? _childs[index] : null );				}	}
 		public GppLayout this[string name]
 		{	get {	if(name == "--")											return( ParentLayout );
-					else if(name[0] == '[' && name.Length >= 3 && name[name.Length-1] == ']')
+					else if(name.Length >= 3 && name[0] == '[' && name[name.Length-1] == ']')
 					{	int index = -1;
 						try
 						{	index = int.Parse(name.Substring(1,name.Length - 2));	}

@@ -146,6 +146,7 @@ namespace Gpp
 			view._topParts = TopParentPath.Clone() as GppParts; 
 			view._topLayout = view._topParts.currentLayout as GppParentLayout;
 			view._layoutView = new GppLayoutViewList();
+			view._layerDisplayFlag = _layerDisplayFlag.Clone() as bool[];
 			view._gpen = _gpen.Clone() as Pen;
 
 			if (view._topLayout.ParentLayout == null)
@@ -201,8 +202,9 @@ namespace Gpp
 			{
 				_gDevice.Dispose();
 			}
-			if (_gBitmap != null)
+			if (_bufferingDraw && _gBitmap != null)
 			{
+				_g.Dispose();
 				_gBitmap.Dispose();
 			}
 
@@ -232,7 +234,7 @@ namespace Gpp
 			{
 				_g.Dispose();
 			}
-			if (_gBitmap != null)
+			if (_bufferingDraw && _gBitmap != null)
 			{
 				_gBitmap.Dispose();
 			}
@@ -563,6 +565,8 @@ namespace Gpp
 			}
 			while (view != null)
 			{
+				GppBounds bounds = Layout.LayoutView(view).Bounds;		// 変更前の範囲も描き直す
+				if (view._g != null && bounds != null && bounds.IsOverlap(view._viewRect)) { view._nextDrawRange.Union(bounds.PixelRect); }
 				Layout.ResetLayoutView(view);
 				if (view._g != null)
 				{
