@@ -134,6 +134,16 @@ public class XmlRoundTripTests
 		view.SetBitmapDevice(new Bitmap(10, 10), GraphicsUnit.Millimeter);              // 描いた絵は呼び出し側のもの
 		Assert.Equal(Color.Blue.ToArgb(), at(11, 17));
 
+		// ビューのトップの図形自身を動かしても元の所は消える
+		GppView own = new GppView(top + 0);
+		own.SetBitmapDevice(bmp, GraphicsUnit.Millimeter);
+		own.SetView(new RectangleF(0, 0, 40, 20), GraphicsUnit.Millimeter);
+		own.Draw(null);
+		((GppObjectFigure)new GppParts(top + 0, own).Renew()).OffsetX = 20;
+		own.Draw(null);
+		Assert.Equal(Color.White.ToArgb(), at(11, 17));
+		Assert.Equal(Color.Blue.ToArgb(), at(31, 17));
+
 		// バッファ無しのデバイスのままピクチャボックスへ
 		PictureBox box = new PictureBox();
 		box.Size = new Size(200, 100);

@@ -465,6 +465,7 @@ namespace Gpp
                     if (p_layout != null)
                     {
                         p_layout.Object.GetDrawItems(this, p_layout, drawer);
+                        p_layout.GetBounds(this);	// トップの範囲も保持し、変えたときに元の所を描き直す
                     }
 
                     if (_backgroundBrush != null) { _g.FillRegion(_backgroundBrush.Brush, Clipping); }
@@ -502,6 +503,7 @@ namespace Gpp
 					if (p_layout != null)
 					{
 						p_layout.Object.GetDrawItems(this, p_layout, drawer);
+						p_layout.GetBounds(this);	// トップの範囲も保持し、変えたときに元の所を描き直す
 					}
 
 					if (_backgroundBrush != null) { _g.FillRegion(_backgroundBrush.Brush, Clipping); }
