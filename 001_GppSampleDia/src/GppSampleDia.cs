@@ -233,7 +233,7 @@ namespace GppSampleDia {
     /// スケールを考慮した１時間の時間単位幅（ピクセル単位）
     /// </summary>
     public float 時間単位幅 {
-      get { return DevicePos(時間単位幅mm); }
+      get { return 実時間単位幅 * scaleX; }    // スジ（実時間単位幅で作り scaleX 倍）と同じ刻み
     }
     
     /// <summary>
@@ -2668,7 +2668,7 @@ namespace GppSampleDia {
           // ダイヤ図欄相対位置の変更（X座標更新）
           if (outx >= 0) {
             if (outx + 横スクロールバー.Width > ダイヤ表示幅) {
-              outx = ダイヤ表示幅 - 横スクロールバー.Width;
+              outx = Math.Max(0, ダイヤ表示幅 - 横スクロールバー.Width);
             }
           } else {
             outx = 0;
@@ -2715,7 +2715,7 @@ namespace GppSampleDia {
         // ダイヤ図欄相対位置の変更（X座標更新）
         if (outx >= 0) {
           if (outx + 横スクロールバー.Width > ダイヤ表示幅) {
-            outx = ダイヤ表示幅 - 横スクロールバー.Width;
+            outx = Math.Max(0, ダイヤ表示幅 - 横スクロールバー.Width);
           }
         } else {
           outx = 0;
@@ -2840,7 +2840,7 @@ namespace GppSampleDia {
           outx = outx - set;
           if (outx < 0) {
             if (outx - 時刻欄.Parent.Size.Width + w < 0) {
-              outx =  -w + 時刻欄.Parent.Size.Width;
+              outx = Math.Min(0, -w + 時刻欄.Parent.Size.Width);
             }
           } else {
             outx = 0;
@@ -2887,7 +2887,7 @@ namespace GppSampleDia {
           // ダイヤ図欄相対位置の変更（OutY座標更新）
           if (outy >= 0) {
             if (outy + 縦スクロールバー.Height > ダイヤ表示高さ) {
-              outy = ダイヤ表示高さ - 縦スクロールバー.Height;
+              outy = Math.Max(0, ダイヤ表示高さ - 縦スクロールバー.Height);
             }
           } else {
             outy = 0;
@@ -2934,7 +2934,7 @@ namespace GppSampleDia {
         // ダイヤ図欄相対位置の変更（OutY座標更新）
         if (outy >= 0) {
           if (outy + 縦スクロールバー.Height > ダイヤ表示高さ) {
-            outy = ダイヤ表示高さ - 縦スクロールバー.Height;
+            outy = Math.Max(0, ダイヤ表示高さ - 縦スクロールバー.Height);
           }
         } else {
           outy = 0;
@@ -3055,7 +3055,7 @@ namespace GppSampleDia {
           outy = outy - set;
           if (outy < 0) {
             if (outy - 駅名欄.Parent.Size.Height + h < 0) {
-              outy =  -h + 駅名欄.Parent.Size.Height;
+              outy = Math.Min(0, -h + 駅名欄.Parent.Size.Height);
             }
           } else {
             outy = 0;

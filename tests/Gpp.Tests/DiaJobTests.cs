@@ -124,6 +124,11 @@ public class DiaJobTests
 			Assert.Equal("300", f.Field<TextBox>("tbx拡大縮小率").Text);
 			Zoom(f, "300");	// 同じ倍率でもう一度
 			Assert.Equal(3f, f.Form.scaleY);
+			f.Click("スジ追加ボタン");                                     // スジは時刻の刻みどおりの所に
+			GppParts mark = f.Form.ダイヤ図部品 + "Dia.SUJI.1101M.00-I";
+			RectangleF r = f.Form.ダイヤ図描画.GetRegion(mark).GetBounds();
+			float grid = ((GppSampleDia.駅間スジクラス)mark.Attribute).stime / 3600F * f.Form.時間単位幅 * f.Form.mmToPix;
+			Assert.InRange(r.X + r.Width / 2 - grid, -3, 3);
 
 			f.Raise(f.Field<PictureBox>("ダイヤ図欄"), "OnMouseEnter", System.EventArgs.Empty);
 			Mouse(f, "ダイヤ図欄", "OnMouseWheel", MouseButtons.None, 100, 100, -120);
@@ -184,6 +189,13 @@ public class DiaJobTests
 			Mouse(f, "縦スクロールバー", "OnMouseMove", MouseButtons.Left, 15, bottom + 20);
 			Mouse(f, "縦スクロールバー", "OnMouseUp", MouseButtons.Left, 15, bottom + 20);
 			Assert.True(f.Form.scaleY < 1f);
+
+			// 図が欄より低いときは上端のまま
+			f.Form.Size = new Size(f.Form.Width, f.Form.Height + 200);
+			Zoom(f, "25");
+			Mouse(f, "縦スクロールバー", "OnMouseWheel", MouseButtons.None, 15, 200, -120);
+			Assert.Equal(0, station.Top);
+			Assert.Equal(0, dia.Top);
 		}
 	}
 
