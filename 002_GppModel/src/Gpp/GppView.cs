@@ -179,12 +179,7 @@ namespace Gpp
 				_gDevice.Dispose();
 			}
 
-			if (_bufferingDraw && _gBitmap != null)
-			{
-				_g.Dispose();
-				_gBitmap.Dispose();
-				_gBitmap = null;
-			}
+			_DisposeBuffer();
 
 			_gDevice = g;
 			_gDevice.PageUnit = GraphicsUnit.Pixel;
@@ -202,11 +197,7 @@ namespace Gpp
 			{
 				_gDevice.Dispose();
 			}
-			if (_bufferingDraw && _gBitmap != null)
-			{
-				_g.Dispose();
-				_gBitmap.Dispose();
-			}
+			_DisposeBuffer();
 
 			_gBitmap = Bitmap;
 			_g = Graphics.FromImage(_gBitmap);
@@ -364,17 +355,10 @@ namespace Gpp
 			
 			_gpen.Dispose();
 			_topTrans.Dispose();
-			if (_g != null && _g != _gDevice)
-			{
-				_g.Dispose();
-			}
+			_DisposeBuffer();
 			if (_gDevice != null)
 			{
 				_gDevice.Dispose();
-			}
-			if (_bufferingDraw && _gBitmap != null)
-			{
-				_gBitmap.Dispose();
 			}
 			_nextDrawRange.Dispose();
 		}
@@ -656,6 +640,16 @@ namespace Gpp
 		}
 		#endregion
 		#region プライベート処理
+		// バッファリング用のビットマップとその Graphics（ビュー自身のもの）を放す
+		private void _DisposeBuffer()
+		{
+			if (_bufferingDraw && _gBitmap != null)
+			{
+				_g.Dispose();
+				_gBitmap.Dispose();
+				_gBitmap = null;
+			}
+		}
 		private void _SetDeviceAfterCommon(Graphics g, GraphicsUnit unit)
 		{
 			switch (unit)
